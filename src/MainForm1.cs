@@ -4,8 +4,6 @@ using System.Threading;
 using System.ComponentModel;
 using System.Windows.Forms;
 using LorsaNo.UI;
-using LorsaNo.Connectivity;
-using LorsaNo.ADLib;
 using System.IO;
 using System.Reflection;
 using System.Resources;
@@ -139,15 +137,15 @@ namespace LorsaNo
         /// </summary>
         void MainForm1_Resize(object sender, EventArgs e)
         {
-            this.tabsPanel.Top = 0;
-            this.tabsPanel.Left = 0;
-            this.tabsPanel.Width = this.Width;
-            this.tabsPanel.Height = 25;
+            tabsPanel.Top = 0;
+            tabsPanel.Left = 0;
+            tabsPanel.Width = this.Width;
+            tabsPanel.Height = 25;
 
-            this.panel1.Top = this.tabsPanel.Height + 2;
+            this.panel1.Top = tabsPanel.Height + 2;
             this.panel1.Left = 0;
             this.panel1.Width = this.Width;
-            this.panel1.Height = this.Height- this.tabsPanel.Height-2;
+            this.panel1.Height = this.Height- tabsPanel.Height-2;
             // Old aiming marks are removed first, so repeated resizes do not stack new sets on top
             // of the old ones.
             RemoveTarget();
@@ -638,7 +636,7 @@ namespace LorsaNo
             // From here focus events are passed on to UIController.
             started = true;
 
-            if (DeviceTools.DTools.isOfflineMode())
+            if (UI.DeviceTools.DTools.isOfflineMode())
                 {
                 MessageBox.Show("Your phone is in offline mode");
                 }

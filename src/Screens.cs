@@ -211,7 +211,7 @@ namespace LorsaNo
             arr.Add(label2);
             arr.Add(um1);
             pn.AddTControls(arr);
-            pn.onAction += new Action(pn_onAction);
+            pn.onAction += new LorsaNo.Controls.Action(pn_onAction);
             this.Controls.Add(pn);
             // The form cannot be closed until Agree or Disagree sets canExit back to true.
             canExit = false;
@@ -400,7 +400,7 @@ namespace LorsaNo
             }
             
           
-            pn.onAction += new Action(pn_onAction);
+            pn.onAction += new LorsaNo.Controls.Action(pn_onAction);
             this.Controls.Add(pn);
 
             int i = 0;

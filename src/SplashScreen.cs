@@ -89,7 +89,7 @@ namespace LorsaNo
             pbox.Left = 0;
             pbox.Width = this.Width;
             pbox.Height = this.Height;
-            if (sType == TSType.TNormal)
+            if (sType == TSType.TSplash)
             {
                 pbox.copyright = "";
                 pbox.supportEmail = "";
@@ -154,7 +154,7 @@ namespace LorsaNo
         /// </summary>
         private void SplashScreen_Activated(object sender, EventArgs e)
         {
-            if (sType == TSType.TNormal)
+            if (sType == TSType.TSplash)
             {
                 this.timer1.Tick += new EventHandler(timer1_Tick);
                 this.timer1.Enabled = true;

@@ -123,13 +123,56 @@ namespace LorsaNo.Controls
             }
         }
 
+        /// <summary>
+        /// The pointers take their bitmaps' widths at the two ends, and the two tabs share the
+        /// width between them.
+        /// </summary>
         private void DefineRects()
         {
+            leftPointer = new Rectangle(0, 0, leftPBmp.Width, Height);
+            rightPointer = new Rectangle(Width - rightPBmp.Width, 0, rightPBmp.Width, Height);
+            int tabWidth = (rightPointer.Left - leftPointer.Right) / 2;
+            leftTab = new Rectangle(leftPointer.Right, 0, tabWidth, Height);
+            rightTab = new Rectangle(leftTab.Right, 0, rightPointer.Left - leftTab.Right, Height);
         }
 
+        /// <summary>
+        /// The active tab shows the current screen's title and the other tab the title of its
+        /// neighbour on that side, so the first screen reads screenTitles[0] | screenTitles[1].
+        /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
-           
+            DefineRects();
+            if (screenTitles != null)
+            {
+                int count = screenTitles.Length;
+                if (cActiveTab == TabsActive.LeftActive)
+                {
+                    lTabText = screenTitles[cureentScrIndex];
+                    rTabText = screenTitles[(cureentScrIndex + 1) % count];
+                }
+                else
+                {
+                    lTabText = screenTitles[(cureentScrIndex + count - 1) % count];
+                    rTabText = screenTitles[cureentScrIndex];
+                }
+            }
+            Graphics g = e.Graphics;
+            g.DrawImage(leftPBmp, leftPointer);
+            g.DrawImage(rightPBmp, rightPointer);
+            bool leftActive = cActiveTab == TabsActive.LeftActive;
+            DrawTab(g, leftTab, lTabText, leftActive);
+            DrawTab(g, rightTab, rTabText, !leftActive);
+        }
+
+        private void DrawTab(Graphics g, Rectangle tab, String text, bool active)
+        {
+            Font font = active ? aTabFont : pTabFont;
+            g.DrawImage(active ? aTabBmp : pTabBmp, tab);
+            SizeF size = g.MeasureString(text, font);
+            Brush brush = new SolidBrush(Color.FromArgb(0, 74, 127));
+            g.DrawString(text, font, brush, tab.Left + (tab.Width - size.Width) / 2, tab.Top + (tab.Height - size.Height) / 2);
+            brush.Dispose();
         }
 
 

@@ -21,7 +21,7 @@ namespace LorsaNo.Controls
 
         public Color color = Color.FromArgb(0, 74, 127);
         public Color activeColor = Color.FromArgb(0, 74, 127);
-        public Color activeBackg = Color.FromArgb(0x8FC8E9);
+        public Color activeBackg = Color.FromArgb(255, Color.FromArgb(0x8FC8E9));
         public bool selected = false;
         private ArrayList strings = new ArrayList();
 
@@ -80,6 +80,59 @@ namespace LorsaNo.Controls
         public ArrayList GetActiveRects()
         {
             return activeRects;
+        }
+
+        /// <summary>
+        /// Draws the row: the icon, then line1 in font above line2 in font2, each cut with
+        /// FixLength to the width left beside the icon. The whole row is its tap area, and the
+        /// next item starts below it.
+        /// </summary>
+        public LocPoint Draw(LocPoint lpoint, int lastObjY, int sYOffset, Graphics g, int StartX)
+        {
+            int x = lpoint.xPoint;
+            int y = lpoint.yTop;
+            if (valign == TValign.TMid)
+                y = lpoint.yMid;
+            if (valign == TValign.TBottom)
+                y = lpoint.yBot;
+
+            int height1 = (int)g.MeasureString("Test", font).Height;
+            int height2 = (int)g.MeasureString("Test", font2).Height;
+            int iconWidth = 0;
+            int iconHeight = 0;
+            if (icon != null)
+            {
+                iconWidth = icon.Width + 6;
+                iconHeight = icon.Height;
+            }
+            int rowHeight = System.Math.Max(iconHeight, height1 + height2) + 6;
+
+            // Stored with unscrolled y, so the panel's tap test and IsControlVisible take the
+            // offset off themselves.
+            rect = new Rectangle(0, y, width, rowHeight);
+            activeRects.Clear();
+            activeRects.Add(rect);
+
+            if (active)
+            {
+                g.FillRectangle(new SolidBrush(activeBackg), 0, y - sYOffset, width, rowHeight);
+            }
+            if (icon != null)
+            {
+                g.DrawImage(icon, x, y - sYOffset + (rowHeight - iconHeight) / 2);
+            }
+
+            int textX = x + iconWidth;
+            string text1 = line1;
+            string text2 = line2;
+            FixLength(g, font, ref text1, width - textX - 10);
+            FixLength(g, font2, ref text2, width - textX - 10);
+            Brush brush = new SolidBrush(active ? activeColor : color);
+            int textY = y - sYOffset + (rowHeight - height1 - height2) / 2;
+            g.DrawString(text1, font, brush, textX, textY);
+            g.DrawString(text2, font2, brush, textX, textY + height1);
+
+            return new LocPoint(0, y + rowHeight, y + rowHeight, y + rowHeight);
         }
 
         /// <summary>

@@ -82,6 +82,52 @@ namespace LorsaNo.Controls
 		}
 
 		/// <summary>
+		/// Draws the text wrapped by renderText, on activeBackg across the whole width while
+		/// active. Its lines are the tap area; like TSLabel it returns the top of its last line, so
+		/// a TBreak after it starts the next line.
+		/// </summary>
+		public LocPoint Draw(LocPoint lpoint,int lastObjY,int sYOffset,Graphics g,int StartX)
+		{
+			int x = lpoint.xPoint;
+			int y = lpoint.yTop;
+			if (valign == TValign.TMid)
+				y = lpoint.yMid;
+			if (valign == TValign.TBottom)
+				y = lpoint.yBot;
+
+			int lineHeight = (int)g.MeasureString("Test", this.font).Height;
+			int textX = x;
+			if (!rendered)
+			{
+				renderText(g, text, width - textX - 10, 0, y, lastObjY);
+			}
+			int lines = System.Math.Max(strings.Count, 1);
+
+			// Unscrolled y, as the panel expects.
+			rect = new Rectangle(0, y, width, lines * lineHeight);
+			activeRects.Clear();
+			activeRects.Add(rect);
+
+			if (active)
+			{
+				g.FillRectangle(new SolidBrush(activeBackg), 0, y - sYOffset, width, rect.Height);
+			}
+			Brush brush = new SolidBrush(active ? activeColor : color);
+
+			int x2 = textX;
+			int j = 0;
+			foreach (string s in strings)
+			{
+				g.DrawString(s, font, brush, textX, y + j * lineHeight - sYOffset);
+				x2 = textX + (int)g.MeasureString(s, font).Width;
+				j++;
+			}
+
+			int lastTop = y + (lines - 1) * lineHeight;
+			return new LocPoint(x2, lastTop, lastTop, lastTop + lineHeight);
+		}
+
+		/// <summary>
 		/// Word-wraps s into strings and returns the height. startXDisp is taken off the width on
 		/// the first line or while the line is above lastObjY.
 		/// </summary>

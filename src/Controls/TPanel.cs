@@ -415,7 +415,8 @@ namespace LorsaNo.Controls
 				this.vs.Visible = false;
 
 			}
-			this.vs.Maximum = diff + 40;
+			// Kept at 0 or more, or the scroll bar would pull Value, and so yOffset, below 0.
+			this.vs.Maximum = Math.Max(diff + 40, 0);
 
 
 			pg.DrawImage(m, 0, 0);

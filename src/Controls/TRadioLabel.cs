@@ -15,7 +15,7 @@ namespace LorsaNo.Controls
 		public Font font = new Font("Tahoma",11,FontStyle.Bold);
 		public Color color = Color.FromArgb(0, 74, 127);
 		public Color activeColor = Color.White;
-		public Color activeBackg = Color.FromArgb(0x8FC8E9);
+		public Color activeBackg = Color.FromArgb(255, Color.FromArgb(0x8FC8E9));
 		public bool selected = false;
 		private ArrayList strings = new ArrayList();
 		public bool rendered = false;
@@ -77,6 +77,59 @@ namespace LorsaNo.Controls
 		public ArrayList GetActiveRects()
 		{
 			return activeRects;
+		}
+
+		/// <summary>
+		/// Draws the text wrapped by renderText behind a round mark, filled while the label is active, on activeBackg across the whole width while
+		/// active. Its lines are the tap area; like TSLabel it returns the top of its last line, so
+		/// a TBreak after it starts the next line.
+		/// </summary>
+		public LocPoint Draw(LocPoint lpoint,int lastObjY,int sYOffset,Graphics g,int StartX)
+		{
+			int x = lpoint.xPoint;
+			int y = lpoint.yTop;
+			if (valign == TValign.TMid)
+				y = lpoint.yMid;
+			if (valign == TValign.TBottom)
+				y = lpoint.yBot;
+
+			int lineHeight = (int)g.MeasureString("Test", this.font).Height;
+			int textX = x + lineHeight;
+			if (!rendered)
+			{
+				renderText(g, text, width - textX - 10, 0, y, lastObjY);
+			}
+			int lines = System.Math.Max(strings.Count, 1);
+
+			// Unscrolled y, as the panel expects.
+			rect = new Rectangle(0, y, width, lines * lineHeight);
+			activeRects.Clear();
+			activeRects.Add(rect);
+
+			if (active)
+			{
+				g.FillRectangle(new SolidBrush(activeBackg), 0, y - sYOffset, width, rect.Height);
+			}
+			Brush brush = new SolidBrush(active ? activeColor : color);
+			// The mark is filled on the active choice, the one that Next records.
+			int d = lineHeight / 2;
+			int markY = y - sYOffset + (lineHeight - d) / 2;
+			g.DrawEllipse(new Pen(active ? activeColor : color), x, markY, d, d);
+			if (active)
+			{
+				g.FillEllipse(brush, x + 2, markY + 2, d - 3, d - 3);
+			}
+			int x2 = textX;
+			int j = 0;
+			foreach (string s in strings)
+			{
+				g.DrawString(s, font, brush, textX, y + j * lineHeight - sYOffset);
+				x2 = textX + (int)g.MeasureString(s, font).Width;
+				j++;
+			}
+
+			int lastTop = y + (lines - 1) * lineHeight;
+			return new LocPoint(x2, lastTop, lastTop, lastTop + lineHeight);
 		}
 
 		/// <summary>

@@ -14,7 +14,7 @@ namespace LorsaNo.Controls{
          public Font font=new Font("Tahoma", 9, FontStyle.Underline);
          public Color color=Color.Blue;
          public Color activeColor=Color.FromArgb(0, 74, 127);
-         public Color activeBackg=Color.FromArgb(0xD6ECF0);
+         public Color activeBackg=Color.FromArgb(255, Color.FromArgb(0xD6ECF0));
          private ArrayList strings=new ArrayList();
          public bool rendered=false;
          public int width=0;
@@ -93,11 +93,11 @@ namespace LorsaNo.Controls{
                 x=lpoint.xPoint;
 			    y1=y+j*((int)(g.MeasureString("Test", font).Height));
 			    if (j==0 || (y1<lastObjY)){
-                    // Here the first shared line starts at 0 and keeps startX only as the width
-                    // reduction used for alignment.
+                    // As in TSLabel, the first shared line starts at startX, which is also the
+                    // width reduction used for alignment.
                     if (startX>0){
                         xoffd=startX;
-                        x1=0;
+                        x1=startX;
                     }else{
                         xoffd=0;
                         x1=x+startX;
@@ -145,6 +145,8 @@ namespace LorsaNo.Controls{
 		    if (active && (!activeRectsFilled)){
 			    activeRectsFilled=true;
 		    }
+		    // Unscrolled bounds of all the lines, which IsControlVisible tests.
+		    rect=new Rectangle(0, y, width, y2-y);
 		    return new LocPoint(x2+(xoff-x1), y1, y1, y2);
         }
 

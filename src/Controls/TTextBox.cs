@@ -15,9 +15,7 @@ namespace LorsaNo.Controls{
       public int id=-1;
       
       int SWidth;
-      public delegate int GotFocus(int id);
       public event GotFocus onFocus;
-      public delegate int KeyFocus(int id, KeyEventArgs e);
       public event KeyFocus onKeyDown;
       
 

@@ -231,13 +231,13 @@ namespace LorsaNo.UI
 
 		public bool LoadSettings()
 		{
-			string bmp1 = "bmp\\1.jpg";
-			string bmp2 = "bmp\\2.jpg";
+			string bmp1 = "bmp/1.jpg";
+			string bmp2 = "bmp/2.jpg";
 
-			// Settings files are read from the folder of the executable, and a trailing backslash
+			// Settings files are read from the folder of the executable, and a trailing separator
 			// is added so names can be appended.
 			m_AppPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-			m_AppPath = m_AppPath + "\\";			
+			m_AppPath = m_AppPath + Path.DirectorySeparatorChar;			
 			try
 			{
 				StreamReader fc = new StreamReader(m_AppPath+"connection.ini");

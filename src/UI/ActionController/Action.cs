@@ -17,6 +17,7 @@ namespace LorsaNo.UI.ActionController
     /// Field order must match the native process-information record that CreateProcess fills in. It
     /// is a class so it is passed by reference.
     /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
     public class ProcessInfo
     {
         public int Process;

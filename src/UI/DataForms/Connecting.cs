@@ -29,7 +29,7 @@ namespace LorsaNo.UI.DataForms
 			InitImages();
 			
 			
-			this.BackColor = Color.FromArgb(0xADE1F4);
+			this.BackColor = Color.FromArgb(255, Color.FromArgb(0xADE1F4));
 			Controls.Add(label1);
 			
 			

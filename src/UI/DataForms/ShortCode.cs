@@ -54,7 +54,7 @@ namespace LorsaNo.UI.DataForms
 			pn = new Panel();
 			pn.Width = this.Width;
 			pn.Height = tb.Height*2;
-			pn.BackColor = Color.FromArgb(11329779);
+			pn.BackColor = Color.FromArgb(255, Color.FromArgb(11329779));
 			pn.Top = this.Height - pn.Height;
 			Controls.Add(pn);
 			pb = new PictureBox();
