@@ -128,7 +128,8 @@ namespace LorsaNo
             KeyDown += new KeyEventHandler(MainForm1_KeyDown);
             tabsPanel.OnTabClick += new LorsaNo.Controls.Delegate(tabsPanel_OnTabClick);
             Resize += new EventHandler(MainForm1_Resize);
-            
+            // The aiming frame is otherwise set only on a resize, which a desktop window need not get.
+            ReSetTarget();
         }
 
         /// <summary>
@@ -535,6 +536,7 @@ namespace LorsaNo
                 }
                 
             this.menuProvID.Text = TXT.PROVIDER_ID;
+            this.menuItem4.Text = TXT.ENTERCODE;
             this.menuItem5.Text = TXT.HISTORY;
             this.menuItem6.Text = TXT.INVITE_FRIEND;
             this.menuItem7.Text = TXT.UPDATE;
@@ -591,6 +593,9 @@ namespace LorsaNo
 		/// </summary>
 		private void MainForm1_Load(object sender, EventArgs e)
 		{
+            // A start that failed in the constructor ends on Activated and starts nothing here.
+            if (finishing)
+                return;
             ShowSplash();
             if (uiContr != null && uiContr.firstLaunch)
             {
@@ -603,7 +608,9 @@ namespace LorsaNo
                 if (scr.DialogResult == DialogResult.Abort)
                 {
                     scr.Dispose();
-                    Exit();
+                    // Posted, as Mono's Windows Forms fails when the application exits while the
+                    // main form is still loading.
+                    BeginInvoke(new MethodInvoker(Exit));
                     return;
                 }
 
@@ -966,10 +973,12 @@ namespace LorsaNo
 
         private void menuItem4_Click(object sender, System.EventArgs e)
         {
+            if (uiContr != null) uiContr.EnterCode();
         }
 
         private void menuItem5_Click(object sender, System.EventArgs e)
         {
+            if (uiContr != null) uiContr.History();
         }
 
         private void menuItem6_Click(object sender, System.EventArgs e)

@@ -189,6 +189,8 @@ namespace LorsaNo.Controls
 		public int AddControl(ITControl control)
 		{
 			int id = iTControls.Add(control);
+			// Items get their widths only here and when the panel is resized.
+			TPanel_Resize(this, EventArgs.Empty);
 			return id;
 		}
 
@@ -217,6 +219,7 @@ namespace LorsaNo.Controls
 					this.Controls.Add(txtb);
 				}
 			}
+			TPanel_Resize(this, EventArgs.Empty);
 		}
 
 		public void CleanList()

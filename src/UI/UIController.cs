@@ -2074,7 +2074,7 @@ namespace LorsaNo.UI
 			} 
 			else 
 			{
-				if (r == DialogResult.No)
+				if (r == DialogResult.Retry)
 				{
 					AllInvalidate();
 					//export realization
@@ -2150,6 +2150,35 @@ namespace LorsaNo.UI
 			// has closed.
 			this.Form1_GotFocus(null, null);
 		}
+		/// <summary>
+		/// Options → Enter Code: the digits typed in ShortCode are resolved as an EZcode, the way a
+		/// decoded one is. The camera stays paused while the form is up and comes back after Exit.
+		/// </summary>
+		public void EnterCode()
+		{
+			SetTagetVisible(false);
+			PauseCamera();
+			m_panel.Visible = false;
+			m_AppState = TAppState.TMenu;
+			ShortCode codeForm = new ShortCode(TXT.ENTERCODE);
+			DialogResult r = codeForm.ShowDialog();
+			string code = codeForm.GetCode();
+			codeForm.Dispose();
+			if (r != DialogResult.OK)
+			{
+				m_AppState = TAppState.TCameraOff;
+				this.Form1_GotFocus(null, null);
+				return;
+			}
+			codeType = CVAR.DCD_EZ;
+			m_bcode = CVAR.enc.GetBytes(code);
+			busy = true;
+			m_panel.Visible = false;
+			ThreadStart decodeThreadStart = new ThreadStart(Action);
+			decodeThread = new Thread(decodeThreadStart);
+			decodeThread.Start();
+		}
+
 		public void SetLocal()
 		{
 			localMode = true;

@@ -363,11 +363,11 @@ namespace LorsaNo.UI.ActionController
                                   Int32.Parse(CVAR.enc.GetString(cal.im_dtstart, 4, 2)),
                                   Int32.Parse(CVAR.enc.GetString(cal.im_dtstart, 6, 2)),
                                   Int32.Parse(CVAR.enc.GetString(cal.im_dtstart, 8, 2)), 0);
-                ed = new DateTime(2000 + Int32.Parse(CVAR.enc.GetString(cal.im_dtstart, 0, 2)),
-                                  Int32.Parse(CVAR.enc.GetString(cal.im_dtstart, 2, 2)),
-                                  Int32.Parse(CVAR.enc.GetString(cal.im_dtstart, 4, 2)),
-                                  Int32.Parse(CVAR.enc.GetString(cal.im_dtstart, 6, 2)),
-                                  Int32.Parse(CVAR.enc.GetString(cal.im_dtstart, 8, 2)), 0);
+                ed = new DateTime(2000 + Int32.Parse(CVAR.enc.GetString(cal.im_dtend, 0, 2)),
+                                  Int32.Parse(CVAR.enc.GetString(cal.im_dtend, 2, 2)),
+                                  Int32.Parse(CVAR.enc.GetString(cal.im_dtend, 4, 2)),
+                                  Int32.Parse(CVAR.enc.GetString(cal.im_dtend, 6, 2)),
+                                  Int32.Parse(CVAR.enc.GetString(cal.im_dtend, 8, 2)), 0);
             }
             catch (Exception)
             {

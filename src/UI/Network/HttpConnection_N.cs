@@ -115,7 +115,8 @@ namespace LorsaNo.UI.Network {
 			// whole query.
 			connString = connString + "barcode=" + vText + "&btype=" + codetype + "&userid=" + m_UserID +
 						"&version=" + LorsaNo.Properties.Resources.build + mktq + mktqFeedS + app_id + "&guid=" + guid;
-			return connString;
+			// The host goes in front, so the browser mode opens the resolver URL with this query.
+			return m_URL + connString;
 		}
 
 		public string GetHttpData() {
