@@ -65,9 +65,10 @@ namespace LorsaNo.Tests
 
         /// <summary>
         /// Runs body on a thread of its own, as the program's UI thread, answering each modal dialog
-        /// shown there with answer (by default OK), and returns what was printed and shown.
+        /// shown there with answer (by default OK), and returns what was printed and shown. The start-up
+        /// splash is closed at once unless closeSplash is false.
         /// </summary>
-        public static Outcome Run(Action body, Func<Form, DialogResult> answer = null)
+        public static Outcome Run(Action body, Func<Form, DialogResult> answer = null, bool closeSplash = true)
         {
             Outcome outcome = new Outcome();
             Exception failure = null;
@@ -86,14 +87,27 @@ namespace LorsaNo.Tests
                     timer.Interval = 100;
                     timer.Tick += (s, e) =>
                     {
-                        handled.RemoveWhere(f => f.IsDisposed || !f.Visible);
                         foreach (Form form in Open())
                         {
                             if (!form.Modal || handled.Contains(form)) continue;
                             handled.Add(form);
+                            if (closeSplash && form is SplashScreen)
+                            {
+                                form.DialogResult = DialogResult.OK;
+                                break;
+                            }
+                            // A form shown again, as the History is, is answered again.
+                            EventHandler hidden = null;
+                            hidden = (o, a) => { if (!form.Visible) { handled.Remove(form); form.VisibleChanged -= hidden; } };
+                            form.VisibleChanged += hidden;
                             outcome.Dialogs.Add(Describe(form));
-                            DialogResult result = answer != null ? answer(form) : DialogResult.OK;
-                            if (result != DialogResult.None && !form.IsDisposed && form.Visible) form.DialogResult = result;
+                            // Answered from the dialog's own loop, outside this tick, so that a
+                            // dialog the answer opens is answered by a later tick.
+                            form.BeginInvoke((MethodInvoker)delegate
+                            {
+                                DialogResult result = answer != null ? answer(form) : DialogResult.OK;
+                                if (result != DialogResult.None && !form.IsDisposed && form.Visible) form.DialogResult = result;
+                            });
                             break;
                         }
                     };
@@ -171,12 +185,13 @@ namespace LorsaNo.Tests
         public readonly MainForm1 Form;
         public readonly UIController Ui;
 
-        public App(bool camera = true)
+        /// <summary>With show, the window is shown, which runs the start-up and starts the camera.</summary>
+        public App(bool show = true)
         {
             Form = new MainForm1();
             Ui = Phone.Get<UIController>(Form, "uiContr");
             Ui.m_eURL = Phone.ResolverUrl;
-            if (camera) Ui.StartCamera();
+            if (show) Form.Show();
         }
 
         /// <summary>Acts on a code as the camera's decode does, on this thread, so dialogs are answered.</summary>

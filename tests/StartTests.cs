@@ -17,7 +17,7 @@ namespace LorsaNo.Tests
             Phone.Reset();
             Phone.Run(() =>
             {
-                using (App app = new App(camera: false))
+                using (App app = new App(show: false))
                 {
                     Assert.Equal(new[] { "Scanner", "Favorites", "History" }, STabControl.screenTitles);
                     Assert.Same(MainForm1.tabsPanel, app.Form.Controls.OfType<STabControl>().Single());
@@ -68,7 +68,7 @@ namespace LorsaNo.Tests
                 Phone.Call(form, "menuItem2_Click", null, System.EventArgs.Empty);
                 return DialogResult.None;
             });
-            Assert.Equal(new[] { "SplashScreen", "Screens" }, run.Dialogs);
+            Assert.Equal(new[] { "Screens" }, run.Dialogs);
             Assert.Contains("device: run iexplore.exe http://www.example.com/eula", run.Device);
             Assert.False(File.Exists(Phone.Folder + "user.ini"));
             Assert.True(Phone.Get<bool>(main, "finishing"));
@@ -81,13 +81,13 @@ namespace LorsaNo.Tests
             List<string> pages = new List<string>();
             Phone.Run(() =>
             {
-                using (App app = new App(camera: false))
+                using (App app = new App(show: false))
                 {
                     app.Form.Show();
                     Assert.False(app.Ui.firstLaunch);
                     Assert.Equal(TAppState.TCameraOn, app.Ui.m_AppState);
                 }
-                using (App again = new App(camera: false))
+                using (App again = new App(show: false))
                 {
                     Assert.False(again.Ui.firstLaunch);
                 }
@@ -115,7 +115,7 @@ namespace LorsaNo.Tests
             List<string> titles = new List<string>();
             Phone.Run(() =>
             {
-                using (App app = new App(camera: false))
+                using (App app = new App(show: false))
                 {
                     app.Form.Show();
                     app.Scan("XTEL");
@@ -142,7 +142,7 @@ namespace LorsaNo.Tests
             Phone.Reset();
             Phone.Run(() =>
             {
-                using (App app = new App(camera: false))
+                using (App app = new App(show: false))
                 {
                     app.Form.Size = new System.Drawing.Size(320, 240);
                     Assert.Equal(320, MainForm1.tabsPanel.Width);
@@ -165,7 +165,7 @@ namespace LorsaNo.Tests
                 System.DateTime start = System.DateTime.Now;
                 splash.ShowDialog();
                 Assert.InRange((System.DateTime.Now - start).TotalSeconds, 0.8, 3);
-            }, form => DialogResult.None);
+            }, form => DialogResult.None, closeSplash: false);
         }
     }
 }
