@@ -16,7 +16,11 @@ $(BIN)/lib%.so: stubs/native/%.c
 	gcc -shared -fPIC -O2 -Wall -o $@ $<
 
 test: all
-	xvfb-run -a mono $(XUNIT) $(BIN)/tests/LorsaNo.Tests.dll -parallel none
+	xvfb-run -a mono $(XUNIT) $(BIN)/tests/LorsaNo.Tests.dll -parallel none -noshadow -xml $(BIN)/tests/results.xml; \
+	status=$$?; \
+	grep -o '<assembly [^>]*>' $(BIN)/tests/results.xml | \
+	  sed 's/.* passed="\([0-9]*\)" failed="\([0-9]*\)" skipped="\([0-9]*\)".*/tests: \1 passed, \2 failed, \3 skipped/'; \
+	exit $$status
 
 run: all
 	mono $(BIN)/resolver/Resolver.exe stubs/Resolver/registry.txt $(PORT) & \
