@@ -95,6 +95,14 @@ namespace LorsaNo
 				pn.Height = this.Height- MainForm1.tabsPanel.Height;
 			}
 		}
+		/// <summary>
+		/// Every key reaches KeyDown, as on the phone; Mono's Windows Forms would otherwise take the
+		/// arrow keys for moving the focus.
+		/// </summary>
+		protected override bool IsInputKey(Keys keyData)
+		{
+			return true;
+		}
 		public void NHistory_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
 			// Left and Right go to onPanelKeyNotConsumed for tab switching. If raising it throws,

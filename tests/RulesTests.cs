@@ -138,8 +138,8 @@ namespace LorsaNo.Tests
             ArrayList first = ((Screen)pages.GetScreens()[0]).GetContols();
             Assert.IsType<TitleControl>(first[0]);
             Assert.Single(first.OfType<TSImage>());
-            Assert.Equal(new[] { "SUPPORTED", "1" }, first.OfType<TSLink>().Select(l => l.linkID));
-            Assert.Equal(new[] { "LINKTOHTTP", "0" }, ((Screen)pages.GetScreens()[1]).GetContols().OfType<TSLink>().Select(l => l.linkID));
+            Assert.Equal(new[] { "1" }, first.OfType<TSLink>().Select(l => l.linkID));
+            Assert.Equal(new[] { "SUPPORTED", "LINKTOHTTP", "0" }, ((Screen)pages.GetScreens()[1]).GetContols().OfType<TSLink>().Select(l => l.linkID));
         }
 
         [Fact]
