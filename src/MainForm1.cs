@@ -895,7 +895,13 @@ namespace LorsaNo
         /// </summary>
         public void Exit()
         {
-            
+            // Mono's Application.Exit ends only the calling thread's loop, so a worker's call
+            // (browser mode) is handed to the form's thread.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new MethodInvoker(Exit));
+                return;
+            }
             this.Hide();
             finishing = true;
             if(uiContr != null)

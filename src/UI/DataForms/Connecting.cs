@@ -170,8 +170,10 @@ namespace LorsaNo.UI.DataForms
 			
 			if (gr != null)
 				gr.Dispose();
-			// A new Graphics is made so it matches the new size.
-			gr = base.CreateGraphics();			
+			// A new Graphics is made so it matches the new size, once the window exists: under
+			// Mono a window made before the panel joins its form stays outside the form.
+			if (IsHandleCreated)
+				gr = base.CreateGraphics();			
 		}
 
 		
