@@ -844,6 +844,8 @@ namespace LorsaNo
                     {
                     this.uiContr.Form1_GotFocus(sender, e);
                     }
+                // The strip is painted again whole, as the screen may have moved behind a dialog.
+                tabsPanel.Invalidate();
                 if (STabControl.GetCurrentScreenInd() == 2 && 
                         this.uiContr.m_AppState == TAppState.TCameraOn)
                     {
