@@ -80,9 +80,9 @@ namespace LorsaNo.Controls
 		}
 
 		/// <summary>
-		/// Draws the text wrapped by renderText behind a round mark, filled while the label is active, on activeBackg across the whole width while
-		/// active. Its lines are the tap area; like TSLabel it returns the top of its last line, so
-		/// a TBreak after it starts the next line.
+		/// Draws the text wrapped by renderText behind a round mark, which is filled while the label
+		/// is active, on activeBackg across the whole width. Its lines are the tap area; like
+		/// TSLabel it returns the top of its last line, so a TBreak after it starts the next line.
 		/// </summary>
 		public LocPoint Draw(LocPoint lpoint,int lastObjY,int sYOffset,Graphics g,int StartX)
 		{
