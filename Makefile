@@ -3,7 +3,7 @@
 # make run    builds them and starts the resolver stand-in and the program
 BIN = bin
 NATIVE = $(patsubst stubs/native/%.c,$(BIN)/lib%.so,$(wildcard stubs/native/*.c))
-XUNIT = $(HOME)/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe
+XUNIT = $(or $(NUGET_PACKAGES),$(HOME)/.nuget/packages)/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe
 PORT = 8765
 
 all: $(NATIVE)
