@@ -60,11 +60,7 @@ namespace LorsaNo.Tests
         public static void WaitFor(Func<bool> done, int seconds = 10)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!done() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(50);
-            }
+            while (!done() && DateTime.Now < end) Thread.Sleep(50);
         }
 
         /// <summary>
