@@ -2,7 +2,9 @@
  * here). It "sees" the codes that the user writes into a text file, one a line: the decoder
  * type as CVAR numbers it (200 QR, 201 Data Matrix, 202 EZcode, 203 and 204 their S forms), a
  * space, then the code's text. The file is named by LORSANO_CAMERA_FILE (default camera.txt in
- * the working folder); lines already in it when the camera first starts are not seen. */
+ * the working folder); lines already in it when the camera first starts are not seen. Each line
+ * goes to one caller only, though the program may poll from two threads at once. */
+#include <pthread.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -14,6 +16,7 @@ static volatile int paused = 0;
 static long offset = -1;
 static int allowedCodes = 0;
 static char result[RESULT_SIZE];
+static pthread_mutex_t reading = PTHREAD_MUTEX_INITIALIZER;
 
 static const char *CameraFile(void)
 {
@@ -65,6 +68,7 @@ int GetStatus(int *decoded, int *codeType, char **buffer)
     char *text;
     *decoded = 0;
     if (!running || paused) return 0;
+    pthread_mutex_lock(&reading);
     while (NextLine(line, sizeof line))
     {
         line[strcspn(line, "\r\n")] = 0;
@@ -75,8 +79,9 @@ int GetStatus(int *decoded, int *codeType, char **buffer)
         *codeType = atoi(line);
         *buffer = result;
         *decoded = 1;
-        return 0;
+        break;
     }
+    pthread_mutex_unlock(&reading);
     return 0;
 }
 

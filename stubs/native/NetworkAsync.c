@@ -1,7 +1,9 @@
 /* Stand-in for NetworkAsync, the phone's native HTTP library: only the functions the program
  * calls. StartConnectionSyncWithCheck sends the request over TCP to the server set with
  * SetServerURL ("host" or "host:port") and returns the reply's body, kept until the next request.
- * ReleaseNetworkConnection ends a request in flight, and IsForcedToQuit then answers true. */
+ * ReleaseNetworkConnection ends a request in flight, and IsForcedToQuit then answers true.
+ * A call interrupted by a signal (Mono's garbage collector stops threads with them) is retried. */
+#include <errno.h>
 #include <netdb.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -51,7 +53,7 @@ static int Connect(void)
     char *colon;
     struct addrinfo hints, *found, *a;
     struct timeval timeout = { 15, 0 };
-    int s = -1;
+    int s = -1, r;
     snprintf(host, sizeof host, "%s", server);
     colon = strchr(host, ':');
     if (colon != 0)
@@ -67,7 +69,8 @@ static int Connect(void)
         s = socket(a->ai_family, a->ai_socktype, a->ai_protocol);
         if (s < 0) continue;
         setsockopt(s, SOL_SOCKET, SO_RCVTIMEO, &timeout, sizeof timeout);
-        if (connect(s, a->ai_addr, a->ai_addrlen) == 0) break;
+        while ((r = connect(s, a->ai_addr, a->ai_addrlen)) != 0 && errno == EINTR) ;
+        if (r == 0 || errno == EISCONN) break;
         close(s);
         s = -1;
     }
@@ -88,10 +91,11 @@ void *StartConnectionSyncWithCheck(void)
     if (sock < 0) return 0;
     request = malloc(strlen(path) + strlen(server) + 128);
     sprintf(request, "%s %s HTTP/1.0\r\nHost: %s\r\nContent-Length: 0\r\nConnection: close\r\n\r\n", method, path, server);
-    send(sock, request, strlen(request), 0);
+    while (send(sock, request, strlen(request), 0) < 0 && errno == EINTR) ;
     free(request);
-    while ((n = recv(sock, chunk, sizeof chunk, 0)) > 0)
+    while ((n = recv(sock, chunk, sizeof chunk, 0)) > 0 || (n < 0 && errno == EINTR))
     {
+        if (n < 0) continue;
         reply = realloc(reply, length + n + 1);
         memcpy(reply + length, chunk, n);
         length += n;
