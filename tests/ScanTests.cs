@@ -185,8 +185,9 @@ namespace LorsaNo.Tests
                 offered = Phone.Get<ListView>(form, "listView1").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
                 return Choose(form, 0);
             });
-            Assert.Equal(new[] { "Dial?5551234", "Send SMS 55555", "URL: http://www.example.com/" }, offered);
+            Assert.Equal(new[] { "Dial?5551234", "Send SMS 55555", "URL: www.example.com/" }, offered);
             Assert.Contains("device: dial number=5551234", personal.Device);
+            Assert.Contains("device: run iexplore.exe http://www.example.com/", Scan("MNUPERS", form => Choose(form, 2)).Device);
         }
 
         [Fact]
@@ -274,6 +275,41 @@ namespace LorsaNo.Tests
             finally
             {
                 silent.Stop();
+            }
+        }
+
+        [Fact]
+        public void After_a_wrong_reply_or_a_data_form_on_the_resolving_thread_the_camera_sees_the_next_code()
+        {
+            Phone.Reset();
+            Outcome run = Phone.Run(() =>
+            {
+                using (App app = new App())
+                {
+                    foreach (string code in new[] { "BAD", "DTF1", "TEL1" })
+                    {
+                        // The form's thread runs its loop meanwhile, as the program's does.
+                        Pump(1600);
+                        Thread before = Phone.Get<Thread>(app.Ui, "decodeThread");
+                        File.AppendAllText(Phone.CameraFile, "201 " + code + "\n");
+                        DateTime end = DateTime.Now.AddSeconds(10);
+                        Thread decode;
+                        while (((decode = Phone.Get<Thread>(app.Ui, "decodeThread")) == before || decode.IsAlive) && DateTime.Now < end)
+                            Pump(50);
+                    }
+                }
+            });
+            Assert.Equal(new[] { "MessageBox: Connection error, wrong response", "DataForm" }, run.Dialogs);
+            Assert.Contains("device: dial number=5551234", run.Device);
+        }
+
+        static void Pump(int milliseconds)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
             }
         }
 

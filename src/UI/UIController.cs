@@ -503,6 +503,13 @@ namespace LorsaNo.UI
 
 		private void ResumeCamera() 
 		{
+			// Mono's Windows Forms ties a Timer to the thread that enables it, so a worker's call
+			// (the resolving thread) is handed to the form's thread.
+			if (m_form.InvokeRequired)
+			{
+				m_form.BeginInvoke(new MethodInvoker(ResumeCamera));
+				return;
+			}
 			timerResume.Enabled = true;
 		}
 		
@@ -872,6 +879,10 @@ namespace LorsaNo.UI
 				resu = ExecuteResponseXML(iString);
 			else
 			resu = ExecuteResponse(iString);
+			// Mono does not always give the main form its focus back (Form1_GotFocus) when a dialog
+			// of this thread closes, so a text reply that launched nothing restarts the camera here.
+			if (m_AppState == TAppState.TConnected)
+				SetActiveMode();
 			if (resu == -1) 
 			{						
 				busy = false;
