@@ -986,7 +986,8 @@ namespace LorsaNo
 
         private void menuItem5_Click(object sender, System.EventArgs e)
         {
-            if (uiContr != null) uiContr.History();
+            // The Left key's path: the strip moves to History, then History opens.
+            MainForm1_KeyDown(this, new KeyEventArgs(Keys.Left));
         }
 
         private void menuItem6_Click(object sender, System.EventArgs e)

@@ -57,9 +57,15 @@ namespace LorsaNo.Tests
         }
 
         [Fact]
-        public void History_item_opens_the_history()
+        public void History_item_opens_the_history_under_the_history_tab()
         {
-            Assert.Equal(new[] { "History" }, Choose("menuItem5_Click", form => DialogResult.Cancel).Dialogs);
+            int tab = -1;
+            Assert.Equal(new[] { "History" }, Choose("menuItem5_Click", form =>
+            {
+                tab = STabControl.GetCurrentScreenInd();
+                return DialogResult.Cancel;
+            }).Dialogs);
+            Assert.Equal(2, tab);
         }
 
         [Fact]
