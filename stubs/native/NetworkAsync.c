@@ -2,7 +2,8 @@
  * calls. StartConnectionSyncWithCheck sends the request over TCP to the server set with
  * SetServerURL ("host" or "host:port") and returns the reply's body, kept until the next request.
  * ReleaseNetworkConnection ends a request in flight, and IsForcedToQuit then answers true.
- * A call interrupted by a signal (Mono's garbage collector stops threads with them) is retried. */
+ * A call interrupted by a signal (Mono's garbage collector stops threads with them) is retried;
+ * a connect goes on being asked until it has succeeded or failed. */
 #include <errno.h>
 #include <netdb.h>
 #include <stdio.h>
@@ -69,7 +70,7 @@ static int Connect(void)
         s = socket(a->ai_family, a->ai_socktype, a->ai_protocol);
         if (s < 0) continue;
         setsockopt(s, SOL_SOCKET, SO_RCVTIMEO, &timeout, sizeof timeout);
-        while ((r = connect(s, a->ai_addr, a->ai_addrlen)) != 0 && errno == EINTR) ;
+        while ((r = connect(s, a->ai_addr, a->ai_addrlen)) != 0 && (errno == EINTR || errno == EALREADY)) ;
         if (r == 0 || errno == EISCONN) break;
         close(s);
         s = -1;
