@@ -150,6 +150,21 @@ namespace LorsaNo.Tests
                 connection.GetConnString("a\0b", "EZ", "&mktq=1", true, 7));
             Assert.EndsWith("?barcode=update&btype=DM&userid=42&version=170&appid=1&guid=0",
                 new HttpConnection_N("", "http://h/p", "42", "").GetConnString("update", "EZ", "", false, 0));
+            Assert.EndsWith("?barcode=a%26userid%3D1%20b&btype=EZ&userid=42&version=170&appid=1&guid=0",
+                new HttpConnection_N("", "http://h/p", "42", "").GetConnString("a&userid=1 b", "EZ", "", false, 0));
+        }
+
+        [Fact]
+        public void Http_post_encodes_the_code_and_a_cancel_leaves_the_next_request_an_error()
+        {
+            HTTPConn http = new HTTPConn("", "http://127.0.0.1:1/wap/resolver", "42", "");
+            int canceled = 0;
+            http.onHttpCanceled += () => canceled++;
+            http.request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create("http://127.0.0.1:1/");
+            http.ReleaseConnection();
+            Assert.StartsWith("barcode=a%26userid%3D1&btype=EZ&userid=42&", http.GetConnString("a&userid=1", "EZ", "", false, 0));
+            Assert.Equal("Connection error", http.GetDataByCode());
+            Assert.Equal(0, canceled);
         }
 
         [Fact]

@@ -119,6 +119,7 @@ namespace LorsaNo.Tests
         [InlineData("SMS1", "device: compose sms to=5551234 body=Hello there")]
         [InlineData("VCD1", "device: contact shown name=Jane Doe mobile=5550002 work=5550001 email=jane@example.com email2=doe@example.com address=1 Main St company=Example Co birthday=1980-02-15")]
         [InlineData("WEB1", "device: run iexplore.exe http://www.example.com/page")]
+        [InlineData("WEBS", "device: run iexplore.exe https://www.example.com/secure")]
         [InlineData("EML1", "device: compose email to=jane@example.com name= subject=Hello body=Mail body")]
         [InlineData("CAL1", "device: appointment subject=Meeting location=Room 1 start=2009-01-15 10:00 end=2009-01-15 11:30")]
         public void Text_replies_make_the_phone_act(string code, string device)
@@ -132,7 +133,9 @@ namespace LorsaNo.Tests
             string folder = Path.Combine(Path.GetTempPath(), "lorsano-favorites");
             Directory.CreateDirectory(folder);
             string saved = Path.Combine(folder, "\\Windows\\Favorites\\www.example.com.url");
+            string bare = Path.Combine(folder, "\\Windows\\Favorites\\www.example.org.url");
             File.Delete(saved);
+            File.Delete(bare);
             string working = Environment.CurrentDirectory;
             Environment.CurrentDirectory = folder;
             try
@@ -151,6 +154,8 @@ namespace LorsaNo.Tests
                 Assert.Empty(kept.Dialogs);
                 Assert.Contains("device: run iexplore.exe http://www.example.com/saved", kept.Device);
                 Assert.Equal("[InternetShortcut]\nURL=http://www.example.com\n", File.ReadAllText(saved));
+                Scan("WEB4BARE");
+                Assert.Equal("[InternetShortcut]\nURL=http://www.example.org\n", File.ReadAllText(bare));
 
                 Outcome both = Scan("WEB6", form => DialogResult.Cancel);
                 Assert.Equal(new[] { "WebLinkSave" }, both.Dialogs);

@@ -111,6 +111,7 @@ namespace LorsaNo.UI.ActionController
                 System.Threading.Thread.Sleep(200);
                 MessagingApplication.DisplayComposeForm(emailAccount, email1);
                 System.Threading.Thread.Sleep(200);
+                os.Dispose();
             }
             catch (Exception)
             {
@@ -144,6 +145,7 @@ namespace LorsaNo.UI.ActionController
                 System.Threading.Thread.Sleep(200);
                 MessagingApplication.DisplayComposeForm(emailAccount, email);
                 System.Threading.Thread.Sleep(200);
+                os.Dispose();
             }
             catch (Exception)
             {
@@ -204,7 +206,7 @@ namespace LorsaNo.UI.ActionController
             }
             else
             {
-                return "http://" + url; // This will be a corrected version if not already in the right format.
+                return url.StartsWith("https://") ? url : "http://" + url; // This will be a corrected version if not already in the right format.
             }
         }
                       
@@ -236,6 +238,7 @@ namespace LorsaNo.UI.ActionController
 
             newContact.Update();
             newContact.ShowDialog();
+            os.Dispose();
         }
 
         /// <summary>
@@ -387,7 +390,7 @@ namespace LorsaNo.UI.ActionController
         public void SaveUrl(String url)
         {   
             string filename;
-            string s = "";
+            string s = url;
             int pos = 0;
             pos = url.IndexOf("://");
             

@@ -53,13 +53,14 @@ namespace LorsaNo.UI.Network {
 			string app_id = "&appid=" + LorsaNo.Properties.Resources.applicationid;
 			string mktqFeedS = "";
 			if (mktqFeed) { mktqFeedS = "&mktqfeed=true"; }
-			connString = "barcode=" + vText + "&btype=" + codetype + "&userid=" + m_UserID +
+			connString = "barcode=" + Uri.EscapeDataString(vText) + "&btype=" + codetype + "&userid=" + m_UserID +
 					"&version=" + LorsaNo.Properties.Resources.build + mktq + mktqFeedS + app_id + "&guid=" + guid;
 			return connString;
 		}
 
 		public string GetDataByCode() {
 			string responseText = "";
+			Canceled = false;
 			try {
 				ASCIIEncoding encoding = new ASCIIEncoding();
 				byte[] data = encoding.GetBytes(connString);
@@ -92,6 +93,8 @@ namespace LorsaNo.UI.Network {
 					readStream.Close();
 				}
 				catch (Exception ex) {
+					if (resp != null) resp.Close();
+					else if (ex is WebException && ((WebException)ex).Response != null) ((WebException)ex).Response.Close();
 					responseText = "Connection error";
 					if (Canceled) {
 						responseText = "Application Canceled";

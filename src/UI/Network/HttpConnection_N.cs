@@ -113,7 +113,7 @@ namespace LorsaNo.UI.Network {
 			if (mktqFeed) { mktqFeedS = "&mktqfeed=true"; }
 			// This appends to the path prefix, so a second call on the same instance repeats the
 			// whole query.
-			connString = connString + "barcode=" + vText + "&btype=" + codetype + "&userid=" + m_UserID +
+			connString = connString + "barcode=" + Uri.EscapeDataString(vText) + "&btype=" + codetype + "&userid=" + m_UserID +
 						"&version=" + LorsaNo.Properties.Resources.build + mktq + mktqFeedS + app_id + "&guid=" + guid;
 			// The host goes in front, so the browser mode opens the resolver URL with this query.
 			return m_URL + connString;
@@ -127,9 +127,10 @@ namespace LorsaNo.UI.Network {
 			SetServerURL(m_URL);
 			SetPostParameters(method, connString);
 			StartConection();
-			// Busy-waits until WndProc clears the flag; the window must still get its messages
-			// while this loops.
+			// Waits until WndProc clears the flag; the messages are pumped meanwhile, so the window
+			// gets them on the thread that made it.
 			while (iConnectionActive) {
+				System.Windows.Forms.Application.DoEvents();
 				Thread.Sleep(100);
 			}
 			return "";
