@@ -185,6 +185,34 @@ namespace LorsaNo.Tests
         }
 
         [Fact]
+        public void Texts_wrap_after_a_newline_a_character_wider_than_the_line_takes_a_line_and_short_pages_do_not_scroll()
+        {
+            string text = "a b\n" + new string('w', 60);
+            ITControl[] wrapped = { new TSLabel(text), new TSLink(text), new TRadioLabel(text), new TListLabel(text) };
+            // Given no width, so each character is wider than the line.
+            ITControl[] narrow = { new TSLabel("ab"), new TSLink("ab"), new TRadioLabel("ab"), new TListLabel("ab") };
+            using (Bitmap bitmap = new Bitmap(240, 320))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                foreach (ITControl control in wrapped) control.SetScreenWidth(160);
+                foreach (ITControl control in wrapped.Concat(narrow))
+                {
+                    System.Threading.Tasks.Task<LocPoint> draw = System.Threading.Tasks.Task.Run(() => control.Draw(new LocPoint(10, 0, 0, 0), 0, 0, g, 0));
+                    Assert.True(draw.Wait(5000), control + " never ended its lines");
+                }
+                Assert.True(((TSLink)wrapped[1]).IsControlVisible(0, 240, 320));
+
+                using (TPanel panel = new TPanel(bitmap, bitmap))
+                {
+                    panel.Size = new Size(240, 300);
+                    panel.AddControl(new TSLabel("Short"));
+                    Phone.Call(panel, "OnPaintBackground", new PaintEventArgs(g, new Rectangle(0, 0, 240, 300)));
+                    Assert.Equal(0, panel.yOffset);
+                }
+            }
+        }
+
+        [Fact]
         public void Tab_strip_shows_the_screen_and_its_neighbour_and_finds_taps_on_its_four_areas()
         {
             string[] seen = new string[4];

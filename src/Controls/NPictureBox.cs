@@ -37,6 +37,8 @@ namespace LorsaNo.Controls
             ny += (int)g.MeasureString(text, fnt).Height;
             int supwidth = (int)g.MeasureString(supportEmail, fnt).Width;
             g.DrawString(supportEmail, fnt, br, Width - supwidth - 15, ny);
+            fnt.Dispose();
+            br.Dispose();
         }
     }
 }

@@ -19,6 +19,7 @@ namespace LorsaNo.Controls
 			// Shifted by the scroll offset and drawn one pixel above the bottom; the fixed 320 end
 			// covers screens up to 320 pixels wide.
 			g.DrawLine(p, xPoint, yBot - sYOffset - 1, 320, yBot - sYOffset - 1);
+			p.Dispose();
           
 			return new LocPoint(xPoint, yBot, yBot, yBot);
 		}

@@ -154,6 +154,7 @@ namespace LorsaNo.Controls
 
                 curSamplesPtr++;
                 prevSamplesPtr = curSamplesPtr;
+                lastSpacePtr = -1;
                 continue;
             }
 
@@ -168,6 +169,8 @@ namespace LorsaNo.Controls
             {
                 if (lastSpacePtr == -1)
                 {
+                    // A character wider than a whole line gets a line of its own.
+                    if (curSamplesPtr == prevSamplesPtr && pixelCount > width) curSamplesPtr++;
                     strings.Add(s.Substring(prevSamplesPtr, curSamplesPtr - prevSamplesPtr));
                 }
                 else

@@ -423,6 +423,9 @@ namespace LorsaNo.Controls
 
 
 			pg.DrawImage(m, 0, 0);
+			currLastObject.Dispose();
+			redPen.Dispose();
+			g.Dispose();
 			m.Dispose();
 		}
 

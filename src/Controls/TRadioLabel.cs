@@ -159,6 +159,7 @@ namespace LorsaNo.Controls
 
 					pos++;
 					lineStart = pos;
+					lastSpace = -1;
 					continue;
 				}
 
@@ -174,10 +175,12 @@ namespace LorsaNo.Controls
 				// line.
 				if (textWidth > width || (firstRow && textWidth > width - startXDisp))
 				{
-					// If the first character alone is too wide this adds an empty line and keeps
-					// pos, so the next pass starts the same character on a new line.
+					// If the first character alone is too wide for the shared first row this adds
+					// an empty line and keeps pos, so the next pass starts the same character on a
+					// new line; one wider than a whole line gets a line of its own.
 					if (lastSpace == -1)
 					{
+						if (pos == lineStart && textWidth > width) pos++;
 						strings.Add(s.Substring(lineStart, pos - lineStart));
 					}
 					else

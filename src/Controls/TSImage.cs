@@ -50,12 +50,14 @@ namespace LorsaNo.Controls{
 
             if ((xo+width)<=screenWidth){
                 g.DrawImage(bmp, new Rectangle(xo, y-sYOffset, width, height), 0,0, bmp.Width, bmp.Height, GraphicsUnit.Pixel, imageAttributes);
+                imageAttributes.Dispose();
                 // The next element starts 5 pixels to the right. With height 40 and a 14-pixel
                 // text line, the third value is y+13 and the fourth is y+26, so text can line up
                 // with the image's middle or its bottom.
                 return new LocPoint(xo+width+5, y, y+(height+(int)(g.MeasureString("Test", font).Height))/2-(int)(g.MeasureString("Test", font).Height), y+height-(int)(g.MeasureString("Test", font).Height));
             }else{
                 g.DrawImage(bmp, new Rectangle(x, y-sYOffset, width, height), 0,0, bmp.Width, bmp.Height, GraphicsUnit.Pixel, imageAttributes);
+                imageAttributes.Dispose();
                 return new LocPoint(x+startX+width+5, y, y+(height+(int)(g.MeasureString("Test", font).Height))/2-(int)(g.MeasureString("Test", font).Height), y+height-(int)(g.MeasureString("Test", font).Height));
             }
          }

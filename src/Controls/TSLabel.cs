@@ -107,6 +107,7 @@ namespace LorsaNo.Controls{
 			    y2=y1+(int)(g.MeasureString("Test", font).Height);
 		    }
 		    
+		    brush.Dispose();
 		    // The returned x is the right end of the last line as drawn, including the alignment
 		    // shift.
 		    return new LocPoint( x2+(xoffm-x1), y1, y1, y2);
@@ -151,6 +152,7 @@ namespace LorsaNo.Controls{
 				    }
 				    offset++;
 				    start=offset;
+				    lastSpace=-1;
 				    continue;
 			    }else if (c==' '){
 				    lastSpace=offset;
@@ -159,6 +161,8 @@ namespace LorsaNo.Controls{
 			    textSize=(int)(g.MeasureString(s.Substring(start, offset+1-start), font).Width);
                 if (textSize>width || ((strings.Count==0 || lastObjY>yDisp) && (textSize>(width-startXDisp)))){
 				    if (lastSpace==-1){
+					    // A character wider than a whole line gets a line of its own.
+					    if (offset==start && textSize>width) offset++;
 					    strings.Add(s.Substring(start, offset-start));
 				    }else{
 					    strings.Add(s.Substring(start, lastSpace-start));

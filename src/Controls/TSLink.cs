@@ -145,6 +145,8 @@ namespace LorsaNo.Controls{
 		    if (active && (!activeRectsFilled)){
 			    activeRectsFilled=true;
 		    }
+		    brush.Dispose();
+		    backBrush.Dispose();
 		    // Unscrolled bounds of all the lines, which IsControlVisible tests.
 		    rect=new Rectangle(0, y, width, y2-y);
 		    return new LocPoint(x2+(xoff-x1), y1, y1, y2);
@@ -184,6 +186,7 @@ namespace LorsaNo.Controls{
 				    }
 				    offset++;
 				    start=offset;
+				    lastSpace=-1;
 				    continue;
 			    }else if (c==' '){
 				    lastSpace=offset;
@@ -192,6 +195,8 @@ namespace LorsaNo.Controls{
 			    textSize=(int)(g.MeasureString(s.Substring(start, offset+1-start), font).Width);
                 if (textSize>width || ((strings.Count==0 || lastObjY>yDisp) && (textSize>(width-startXDisp)))){
 				    if (lastSpace==-1){
+					    // A character wider than a whole line gets a line of its own.
+					    if (offset==start && textSize>width) offset++;
 					    strings.Add(s.Substring(start, offset-start));
 				    }else{
 					    strings.Add(s.Substring(start, lastSpace-start));

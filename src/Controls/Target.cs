@@ -51,6 +51,7 @@ namespace LorsaNo.Controls
             {
                 gr.FillRectangle(br, Width - 3, 0, 2, 2);
             }
+            br.Dispose();
         }
 
 

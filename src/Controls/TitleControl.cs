@@ -38,6 +38,7 @@ namespace LorsaNo.Controls
 			int yPoint = (int)((Height-g.MeasureString(text, titleFont).Height)/2);
 			Brush br = new SolidBrush(color);
 			g.DrawString(text, titleFont, br, xPoint, yPoint);
+			br.Dispose();
 		} 
 
 
