@@ -87,6 +87,8 @@ namespace LorsaNo {
 			Graphics g=this.CreateGraphics();
 			Pen p=new Pen(Color.Gray);
 			g.DrawLine(p, 49, 0, 49, this.Height);
+			p.Dispose();
+			g.Dispose();
 		}
 		}
 		public int getLabelWidth(){

@@ -47,13 +47,13 @@ namespace LorsaNo {
 		
 		private void ItemList_KeyDown(object sender, KeyEventArgs e){
 		   	// Key values 38 and 40 are Up and Down. Selection wraps at both ends. With no rows, Up
-		   	// leaves selected at -1.
+		   	// leaves selected at 0.
 		   	switch (e.KeyValue){
                 case 38:
                     //up
                     selected--;
                     if (selected<0){
-                        selected=pn.Controls.Count-1;
+                        selected=Math.Max(pn.Controls.Count-1, 0);
                     }
                     UpdateItems();
                     break;
@@ -137,9 +137,8 @@ namespace LorsaNo {
 			pn.Controls.Add(item);
             		item.MouseDown+=new MouseEventHandler(item_MouseDown);
 			// Scroll range is the bottom of the last row minus the visible height. For example,
-			// five 48-pixel rows in a 200-pixel list give 40. The value is negative when all rows
-			// fit.
-			sb.Maximum=item.Top+item.Height-this.Height;
+			// five 48-pixel rows in a 200-pixel list give 40. It stays 0 when all rows fit.
+			sb.Maximum=Math.Max(item.Top+item.Height-this.Height, 0);
 		}
 
         private void item_MouseDown(object sender, MouseEventArgs e)
@@ -174,10 +173,10 @@ namespace LorsaNo {
 		private void FixLength(ref String str, int width){
             Graphics g=this.CreateGraphics();
 			int len=(int)g.MeasureString(str, new Font( "Tahoma", 9, FontStyle.Bold )).Width;
-			if (len<width){
+			if (len<=width){
 				return;
 			}
-			while(len>width){
+			while(len>width && str.Length>0){
 				str=str.Remove(str.Length-1, 1);
 				len=(int)g.MeasureString(str+"...", new Font( "Tahoma", 9, FontStyle.Bold )).Width;
 			}
@@ -207,8 +206,8 @@ namespace LorsaNo {
                     // The row's bottom is below the visible area, so the panel moves up until that
                     // bottom meets the list's bottom edge.
                     if (ydif>this.Height){
-                        pn.Top=pn.Top+(this.Height)-(item.Top+item.Height);
-                        sb.Value=-pn.Top+item.Height;
+                        pn.Top=(this.Height)-(item.Top+item.Height);
+                        sb.Value=-pn.Top;
                     }
                     // The row's top is above the visible area, so the list scrolls until the row
                     // starts at the top.

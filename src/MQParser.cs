@@ -114,7 +114,8 @@ namespace LorsaNo
 		{
 			ttype = TLineType.TUNDEFINED;
 			data = null;
-			if( line == "{" || line == "}" )
+			// Blank lines, as a comment alone on its line leaves, are skipped.
+			if( line == "{" || line == "}" || line.Trim().Length == 0 )
 			{
 				return true;
 			}

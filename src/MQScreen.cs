@@ -290,6 +290,7 @@ namespace LorsaNo
 					}
 					list.Add(val);					
 				}
+				tr.Close();
 			}
 			catch (Exception)
 			{

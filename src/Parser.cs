@@ -52,8 +52,9 @@ namespace LorsaNo
             }
             for (int j = 0; j < t; j++)
             {
-                // If a block is missing, DataInsideTags returns null and Screen receives null.
+                // A missing block (DataInsideTags returns null) or an empty one gives no page.
                 string screen = ParseTools.DataInsideTags(ref text, "[" + j + "]", "[!" + j + "]");
+                if (screen == null || screen.Length == 0) continue;
                 Screen sc = new Screen(screen);
                 sc.Parse();
                 screenList.Add(sc);
@@ -267,6 +268,7 @@ namespace LorsaNo
             string tag = "";
             ContentAlignment align = ContentAlignment.TopLeft;
             bool isBold = false;
+            bool boldInOpenTag = false;
             string linkId = "";
             while (true)
             {
@@ -368,6 +370,7 @@ namespace LorsaNo
                         all = i + 1;
                         i++;
                         isBold = true;
+                        boldInOpenTag = isOpenTag;
                         isOpenTag = true;
                         if (i >= text.Length) return false;
                         continue;
@@ -431,7 +434,8 @@ namespace LorsaNo
                             if (ClosedTag(tagType))
                             {
                                 string nTag = tagType.Replace("/", "");
-                                isOpenTag = false; // && closed tag
+                                // A tag that was open before <b> stays open.
+                                isOpenTag = boldInOpenTag;
                                 boldTag = ParseTools.DataUntilTag(text, "/b", all);
                                 if (boldTag.Length > 0)
                                 {

@@ -226,7 +226,10 @@ namespace LorsaNo
         /// </summary>
         private void ShowSupported()
         {
-
+            if (pn != null)
+            {
+                pn.Dispose();
+            }
             this.Controls.Clear();
 
             TitleControl tc = new TitleControl();
@@ -316,6 +319,7 @@ namespace LorsaNo
 
             if (id != -1)
             {
+                currentScreen = id;
                 this.ShowScreen(id,iHelp);
             }
             if ((string)act == "SUPPORTED")

@@ -124,11 +124,13 @@ namespace LorsaNo.Tests
                     Phone.Get<ArrayList>(panel, "iTControls").OfType<TSLabel>().Select(l => Phone.Get<string>(l, "text"))));
                 Phone.Call(form, "menuItem2_Click", null, System.EventArgs.Empty);
                 seen.Add(Phone.Get<int>(form, "currentScreen") + " " + form.Controls.OfType<TitleControl>().Single().text);
+                Phone.Call(form, "pn_onAction", "0");
+                seen.Add(Phone.Get<int>(form, "currentScreen") + " " + form.Controls.OfType<TitleControl>().Single().text);
                 Phone.Call(form, "pn_onAction", "LINKTOHTTP");
                 return DialogResult.None;
             });
             Assert.Equal(new[] { "Screens" }, run.Dialogs);
-            Assert.Equal(new[] { "Help", "1 Help", "Supported Codes: EZcode", "1 Help" }, seen);
+            Assert.Equal(new[] { "Help", "1 Help", "Supported Codes: EZcode", "1 Help", "0 Help" }, seen);
             Assert.Contains("device: run iexplore.exe http://www.example.com/faq", run.Device);
         }
 

@@ -123,6 +123,8 @@ namespace LorsaNo.Tests
             Assert.False(new MQParser(new ArrayList { "{", "MKTQ1=Q? // asked first", "MKTQTYPE1=COLOUR" }).Parse(ref none));
             Assert.False(new MQParser(new ArrayList { "QUESTION=Q" }).Parse(ref none));
             Assert.False(new MQParser(new ArrayList { "MKTQ1=a=b" }).Parse(ref none));
+            Assert.True(new MQParser(new ArrayList { "// the only question", "{", "MKTQ1=Q?", "", "MKTQTYPE1=NUM", "MKTQDATA1=0", "}" }).Parse(ref none));
+            Assert.Single(none);
         }
 
         [Fact]
@@ -140,6 +142,11 @@ namespace LorsaNo.Tests
             Assert.Single(first.OfType<TSImage>());
             Assert.Equal(new[] { "1" }, first.OfType<TSLink>().Select(l => l.linkID));
             Assert.Equal(new[] { "SUPPORTED", "LINKTOHTTP", "0" }, ((Screen)pages.GetScreens()[1]).GetContols().OfType<TSLink>().Select(l => l.linkID));
+
+            Screen bold = new Screen("<c>A <b>B</b> C</c>");
+            bold.Parse();
+            Assert.Equal(new[] { "A ", "B", " C", "" }, bold.GetContols().OfType<TSLabel>().Select(l => Phone.Get<string>(l, "text")));
+            Assert.Single(new Parser("[Total]3[!][0]<t>A</t>x[!0][1][!1]").GetScreens());
         }
 
         [Fact]
@@ -209,6 +216,25 @@ namespace LorsaNo.Tests
                     Phone.Call(panel, "OnPaintBackground", new PaintEventArgs(g, new Rectangle(0, 0, 240, 300)));
                     Assert.Equal(0, panel.yOffset);
                 }
+            }
+        }
+
+        [Fact]
+        public void Item_list_keeps_short_lists_in_place_and_scrolls_a_row_below_the_view_to_its_bottom_edge()
+        {
+            using (ImageList images = new ImageList())
+            using (ItemList list = new ItemList(images))
+            {
+                images.Images.Add(new Bitmap(16, 16));
+                list.Size = new Size(200, 100);
+                Panel rows = Phone.Get<Panel>(list, "pn");
+                Phone.Call(list, "ItemList_KeyDown", null, new KeyEventArgs(Keys.Up));
+                list.AddNewItem("First row", "today", 0);
+                Assert.Equal(0, rows.Top);
+                for (int i = 0; i < 4; i++) list.AddNewItem("Row " + i, "today", 0);
+                for (int i = 0; i < 2; i++) Phone.Call(list, "ItemList_KeyDown", null, new KeyEventArgs(Keys.Down));
+                Control third = rows.Controls[2];
+                Assert.Equal(list.Height, rows.Top + third.Top + third.Height);
             }
         }
 
