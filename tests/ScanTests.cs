@@ -95,6 +95,9 @@ namespace LorsaNo.Tests
             Assert.Equal("MessageBox: This campaign has ended", info.Shown);
 
             Phone.Reset();
+            // Values kept from an earlier run are read at start and replaced by the reply.
+            File.WriteAllText(Phone.Folder + "guid.dat", "17\n");
+            File.WriteAllText(Phone.Folder + "alc.dat", "2\n");
             Phone.Run(() =>
             {
                 using (App app = new App())

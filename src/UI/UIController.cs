@@ -174,9 +174,8 @@ namespace LorsaNo.UI
 
 				while ((strLine=f.ReadLine()) != null)
 				{
-					// Lines starting with ';' are comments. An empty line makes strLine[0] throw,
-					// and the catch then stops reading the rest of the file.
-					if (strLine[0]!=';')
+					// Lines starting with ';' are comments, and empty lines are skipped.
+					if (strLine.Length > 0 && strLine[0]!=';')
 					{
 						if (strLine[0]=='[' && strLine[strLine.Length-1]==']')
 						{
@@ -222,6 +221,7 @@ namespace LorsaNo.UI
 						}
 					}
 				}
+				f.Close();
 					
 			} 
 			catch(Exception eg)
@@ -551,9 +551,8 @@ namespace LorsaNo.UI
 			}			
 			// Ignores decodes that arrive within 1.5 s of the last camera start or dialog close,
 			// and re-arms the camera thread so scanning continues. cTime is milliseconds since
-			// midnight, so the gap comes out negative across midnight and the decode is dropped
-			// then too.
-			if ((DateTime.Now.TimeOfDay.TotalMilliseconds - cTime) < 1500) {
+			// midnight, so a gap across midnight comes out large and negative and is not a wait.
+			if (Math.Abs(DateTime.Now.TimeOfDay.TotalMilliseconds - cTime) < 1500) {
 				cam.CreateCameraThread();  // invoke camera Thread
 				return;
 			}
@@ -2347,6 +2346,7 @@ namespace LorsaNo.UI
 					}
 				}
 				catch (Exception egh) {}		
+				tr.Close();
 			}
 			catch (Exception ert)
 			{
@@ -2381,6 +2381,7 @@ namespace LorsaNo.UI
 					}
 				}
 				catch (Exception egh) {}		
+				tr.Close();
 			}
 			catch (Exception ert)
 			{

@@ -254,14 +254,15 @@ namespace LorsaNo.UI.DataForms
 		{
 			Screens sh = new Screens(true, 4, this.m_uicontr);
 			sh.ShowDialog();
+			sh.Dispose();
 		}
 		private void menuFavorite_Click(object sender, System.EventArgs e)
 		{
 			try
 			{
 				int si = histScreen2.GetSelectedItemIndex();
-				this.DialogResult = DialogResult.Retry;
 				exportItem = (HistoryItem) hsEngine.itemList[si];
+				this.DialogResult = DialogResult.Retry;
 			}
 			catch (Exception ex)
 			{

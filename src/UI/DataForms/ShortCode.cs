@@ -135,9 +135,8 @@ namespace LorsaNo.UI.DataForms
 			{
 				inp.Enabled = true;
 			}
-			// The text is cleared on every focus gain, which removes both the prompt and any
-			// digits already typed.
-			tb.Text = "";
+			// The prompt is cleared on focus gain; digits already typed stay.
+			if (tb.Text == TXT.ENTERCODE) tb.Text = "";
 		}
 
 		private void tb_LostFocus(object sender, EventArgs e)

@@ -137,8 +137,8 @@ namespace LorsaNo.UI.XMLParser
                             string title = xr.GetAttribute(TITLE);
                             actionList.Add(title);
                         }
-                        // Element names are matched without regard to case here, but the end tags
-                        // and property names below are matched case-sensitively.
+                        // Element names, end tags and types are matched without regard to case,
+                        // but property names below are matched case-sensitively.
                         if (xr.Name.ToLower() == ACTION)
                         {
                             actiontitle = xr.GetAttribute(TITLE);
@@ -146,7 +146,7 @@ namespace LorsaNo.UI.XMLParser
                             // A missing type attribute makes ToLower throw, which ends the parse
                             // with false. An unknown type leaves curType holding the previous
                             // action, which is added again at the end tag.
-                            actiontype = xr.GetAttribute(TYPE);
+                            actiontype = xr.GetAttribute(TYPE).ToLower();
                             /**
                              * Check what is the type of the action
                              */
@@ -191,7 +191,7 @@ namespace LorsaNo.UI.XMLParser
                             system = true;
                             // An unknown system type leaves curSystem holding the previous object,
                             // so it is added to the list a second time.
-                            systemType = xr.GetAttribute(TYPE);
+                            systemType = xr.GetAttribute(TYPE).ToLower();
                             if (systemType.ToLower() == INFO)
                             {
                                 curSystem = new System_Message();
@@ -436,13 +436,13 @@ namespace LorsaNo.UI.XMLParser
                         /**
                          * When end of element, add the element to the list, and initiate the variables (false)
                          */
-                        if (xr.Name == ACTION)
+                        if (xr.Name.ToLower() == ACTION)
                         {
                             actionList.Add(curType);
                             action = false;
                             actiontype = "";
                         }
-                        if (xr.Name == SYSTEM)
+                        if (xr.Name.ToLower() == SYSTEM)
                         {
                             systemList.Add(curSystem);
                             system = false;
@@ -453,6 +453,7 @@ namespace LorsaNo.UI.XMLParser
                     }
                 }
 
+                xr.Close();
                 return true;
             }
             catch (Exception)
