@@ -72,7 +72,7 @@ namespace LorsaNo {
 		Bitmap bpic=new Bitmap(MainForm1.APP_PATH+"bmp/about.bmp");
 		pic.SetImage(bpic);
 		// Drawn at the bitmap's own pixel size, so the image is not stretched.
-		pic.SetDimmesion(bpic.Width, bpic.Height);
+		pic.SetDimension(bpic.Width, bpic.Height);
 		TSLabel lbl = new TSLabel("Version "+version);
 		lbl.align=ContentAlignment.MiddleCenter;
 		TSLabel lbl2 = new TSLabel(copyright);

@@ -22,7 +22,7 @@ namespace LorsaNo
 		
 		#region IControl interface
 
-           public TControlType GetContolType()
+           public TControlType GetControlType()
 		{
 			return cType;
 		}

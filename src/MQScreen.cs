@@ -260,7 +260,7 @@ namespace LorsaNo
 					{
 						((ITActive)control).SetActive(true);
 						active = false;
-						pn.curentActive = it;
+						pn.currentActive = it;
 					}
 				}
 				it++;

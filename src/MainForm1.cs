@@ -29,7 +29,7 @@ namespace LorsaNo
         /// Filled by InitLocalVar and read when the tab strip is built, so the texts must load
         /// before the tab strip exists.
         /// </summary>
-        public static string[] screensTitiles = null;
+        public static string[] screensTitles = null;
         public static string APP_PATH = "";
 
 		private System.Windows.Forms.Label label2;
@@ -111,7 +111,7 @@ namespace LorsaNo
 		    // Builds the full menu without the server and connection items, and before the tab
 		    // strip is added.
 		    MenuInit(false, true);
-            tabsPanel = new STabControl(screensTitiles);
+            tabsPanel = new STabControl(screensTitles);
             tabsPanel.Top = 0;
             tabsPanel.Left = 0;
             tabsPanel.Width = this.Width;
@@ -385,7 +385,7 @@ namespace LorsaNo
 				TXT.START = rm.GetString("Start");
 
 				// TEXTS
-				screensTitiles= new String[] { 
+				screensTitles= new String[] { 
 												 TXT.SCANNER,
 												 TXT.FAVORITES, 
 												 TXT.HISTRY_TAB
@@ -636,7 +636,7 @@ namespace LorsaNo
                 mktq.Dispose();
                 this.uiContr.showMKTQuestions = false;
                 this.uiContr.MKTAnswersReady = true;
-                this.uiContr.SetNKTInfo();
+                this.uiContr.SetMKTInfo();
                 this.uiContr.GetMKTInfo();
             }
 

@@ -32,7 +32,7 @@ namespace LorsaNo
 			this.KeyPress +=new KeyPressEventHandler(NHistory_KeyPress);
 			this.Resize +=new EventHandler(NHistory_Resize);
 			this.MouseDown +=new MouseEventHandler(NHistory_MouseDown);
-			tabsPanel= new STabControl(MainForm1.screensTitiles);
+			tabsPanel= new STabControl(MainForm1.screensTitles);
 			tabsPanel.Width = this.Width;
 			tabsPanel.Top =0;
 			tabsPanel.Left=0;
@@ -135,7 +135,7 @@ namespace LorsaNo
 		/// </summary>
 		public void ClearList()
 		{
-			pn.curentActive = 0;
+			pn.currentActive = 0;
 			itControls = null;
 			itControls = new ArrayList();
 		}
@@ -153,7 +153,7 @@ namespace LorsaNo
 		}
 		public int GetSelectedItemIndex()
 		{
-			return pn.curentActive;
+			return pn.currentActive;
 		}
 		/// <summary>
 		/// Call this after the AddNewItem calls. It places the panel below the tab strip and marks
@@ -180,7 +180,7 @@ namespace LorsaNo
 					{
 						((ITActive)control).SetActive(true);
 						active = false;
-						pn.curentActive = it;
+						pn.currentActive = it;
 					}
 				}
 				it++;

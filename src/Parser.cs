@@ -408,7 +408,7 @@ namespace LorsaNo
                             isBold = true;
                         }
                         // </t> closes a title only if <t> was the open tag. The title text is not
-                        // used, because CreateTitletControl adds an empty TitleControl and
+                        // used, because CreateTitleControl adds an empty TitleControl and
                         // ShowScreen later sets its text.
                         if (tagType == "/t") // && closed tag
                         {
@@ -419,7 +419,7 @@ namespace LorsaNo
                                 {
                                     isOpenTag = false;
                                     ParseTools.DataUntilTag(text,"hr", all);
-                                    CreateTitletControl(ParseTools.DataUntilTag(text,tagType,all));
+                                    CreateTitleControl(ParseTools.DataUntilTag(text,tagType,all));
                                     isBold = false;
                                     all = i + 1;
                                     // This continue skips the i++ below, so the same '>' is seen
@@ -526,7 +526,7 @@ namespace LorsaNo
             controlArray.Add(cont);
         }
 
-        public void CreateTitletControl(string title)
+        public void CreateTitleControl(string title)
         {
            
             TitleControl tc = new TitleControl();
@@ -569,7 +569,7 @@ namespace LorsaNo
             return false;
         }
 
-        public ArrayList GetContols()
+        public ArrayList GetControls()
         {
             return controlArray;
         }
@@ -589,7 +589,7 @@ namespace LorsaNo
         }
         #region IControl Members
 
-        public TControlType GetContolType()
+        public TControlType GetControlType()
         {
             return cType;
         }
@@ -640,7 +640,7 @@ namespace LorsaNo
         }
         #region IControl Members
 
-        public TControlType GetContolType()
+        public TControlType GetControlType()
         {
             return cType;
         }

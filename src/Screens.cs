@@ -27,7 +27,7 @@ namespace LorsaNo
         private bool canExit = true;
         private bool agreement = true;
         public MainForm1 ParentForm = null;
-        private string testStr = "";
+        private string pagesText = "";
         public int currentScreen = 0;
         private Parser ps = null;
         private TPanel pn = null;
@@ -47,11 +47,11 @@ namespace LorsaNo
             iAllowedCodes = codes;
             iHelp = help;
             this.m_uicontr = uicontr;
-            testStr = TXT.LAUNCHSCREENS;
+            pagesText = TXT.LAUNCHSCREENS;
             InitializeComponent();
             // The text is parsed once, in the constructor. Every Next and Back press then reuses
             // the same Screen objects and their control lists.
-            this.ps = new Parser(testStr);
+            this.ps = new Parser(pagesText);
             this.Load += new EventHandler(Screens_Load);
             this.KeyDown += new KeyEventHandler(Screens_KeyDown);
             this.KeyPress += new KeyPressEventHandler(Screens_KeyPress);
@@ -66,9 +66,9 @@ namespace LorsaNo
         {
             this.m_uicontr = uicontr;
             isFirst = true;
-            testStr = TXT.LAUNCHSCREENS1ST;
+            pagesText = TXT.LAUNCHSCREENS1ST;
             InitializeComponent();
-            ps = new Parser(testStr);
+            ps = new Parser(pagesText);
             this.Load += new EventHandler(Screens_Load);
             this.KeyDown += new KeyEventHandler(Screens_KeyDown);
             this.KeyPress += new KeyPressEventHandler(Screens_KeyPress);
@@ -377,7 +377,7 @@ namespace LorsaNo
             // scrIndx must be less than the number of parsed screens, or the indexer throws.
             // controls[0] also requires that the page is not empty.
             Screen s = (Screen)ps.GetScreens()[scrIndx];
-            ArrayList controls = s.GetContols();
+            ArrayList controls = s.GetControls();
 
             // A page only gets a title bar when its first parsed control is a TitleControl. Its
             // text is always replaced with Introduction or Help, whatever the tag contained.

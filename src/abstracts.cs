@@ -8,7 +8,7 @@ namespace LorsaNo {
     /// Minimal text-cell contract: type, text, alignment and bold.
     /// </summary>
     public interface IControl {//the most basic sell interface
-        TControlType GetContolType();
+        TControlType GetControlType();
         void SetText(String text);
         String GetText();
         void SetAlign(ContentAlignment align);

@@ -89,11 +89,11 @@ namespace LorsaNo.Tests
                     Phone.Call(form, "menuItem3_Click", null, System.EventArgs.Empty);
                     Phone.Call(form, "menuItem4_Click", null, System.EventArgs.Empty);
                     Assert.Equal(new[] { "Mail Jane", "http://www.example.com/", "5551234" }, Rows(form));
-                    panel.curentActive = 1;
+                    panel.currentActive = 1;
                     Phone.Call(form, "menuItem5_Click", null, System.EventArgs.Empty);
                     Assert.Equal(new[] { "Mail Jane", "5551234" }, Rows(form));
                     Phone.Call(form, "menuHelp_Click", null, System.EventArgs.Empty);
-                    panel.curentActive = 1;
+                    panel.currentActive = 1;
                     Phone.Call(form, "menuItem7_Click", null, System.EventArgs.Empty);
                     return DialogResult.None;
                 }

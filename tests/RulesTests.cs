@@ -137,15 +137,15 @@ namespace LorsaNo.Tests
                 pages = new Parser(TXT.LAUNCHSCREENS1ST);
             });
             Assert.Equal(2, pages.GetScreens().Count);
-            ArrayList first = ((Screen)pages.GetScreens()[0]).GetContols();
+            ArrayList first = ((Screen)pages.GetScreens()[0]).GetControls();
             Assert.IsType<TitleControl>(first[0]);
             Assert.Single(first.OfType<TSImage>());
             Assert.Equal(new[] { "1" }, first.OfType<TSLink>().Select(l => l.linkID));
-            Assert.Equal(new[] { "SUPPORTED", "LINKTOHTTP", "0" }, ((Screen)pages.GetScreens()[1]).GetContols().OfType<TSLink>().Select(l => l.linkID));
+            Assert.Equal(new[] { "SUPPORTED", "LINKTOHTTP", "0" }, ((Screen)pages.GetScreens()[1]).GetControls().OfType<TSLink>().Select(l => l.linkID));
 
             Screen bold = new Screen("<c>A <b>B</b> C</c>");
             bold.Parse();
-            Assert.Equal(new[] { "A ", "B", " C", "" }, bold.GetContols().OfType<TSLabel>().Select(l => Phone.Get<string>(l, "text")));
+            Assert.Equal(new[] { "A ", "B", " C", "" }, bold.GetControls().OfType<TSLabel>().Select(l => Phone.Get<string>(l, "text")));
             Assert.Single(new Parser("[Total]3[!][0]<t>A</t>x[!0][1][!1]").GetScreens());
         }
 
@@ -247,7 +247,7 @@ namespace LorsaNo.Tests
             {
                 new MainForm1().Dispose();
                 STabControl.SetDefault();
-                STabControl strip = new STabControl(MainForm1.screensTitiles);
+                STabControl strip = new STabControl(MainForm1.screensTitles);
                 strip.Size = new Size(240, 25);
                 TabsActive owner = TabsActive.LeftActive;
                 strip.OnTabClick += o => owner = o;
@@ -298,7 +298,7 @@ namespace LorsaNo.Tests
                     rows.Add(new TBreak());
                 }
                 panel.AddTControls(rows);
-                panel.curentActive = 0;
+                panel.currentActive = 0;
                 ((ITActive)rows[0]).SetActive(true);
                 panel.onAction += a => acted = a;
                 panel.DrawToBitmap(new Bitmap(240, 200), new Rectangle(0, 0, 240, 200));

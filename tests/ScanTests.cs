@@ -79,7 +79,7 @@ namespace LorsaNo.Tests
                 TPanel panel = Phone.Get<TPanel>(form, "panel");
                 System.Collections.ArrayList items = Phone.Get<System.Collections.ArrayList>(panel, "iTControls");
                 rows = items.OfType<TListItem>().Select(i => i.line1 + "|" + i.line2 + "|" + (i.icon != null)).ToArray();
-                panel.curentActive = items.IndexOf(items.OfType<TListItem>().ElementAt(1));
+                panel.currentActive = items.IndexOf(items.OfType<TListItem>().ElementAt(1));
                 return DialogResult.OK;
             });
             Assert.Equal(new[] { "MenuCodesForm" }, run.Dialogs);

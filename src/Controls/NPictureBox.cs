@@ -31,8 +31,8 @@ namespace LorsaNo.Controls
             g.DrawString(text, fnt, br, Width - strWidth - 15, y);
 
             int ny = y + (int)g.MeasureString(text, fnt).Height;
-            int copyrigthStrWidth = (int)g.MeasureString(copyright, fnt).Width;
-            g.DrawString(copyright, fnt, br, Width - copyrigthStrWidth - 15, ny);
+            int copyrightStrWidth = (int)g.MeasureString(copyright, fnt).Width;
+            g.DrawString(copyright, fnt, br, Width - copyrightStrWidth - 15, ny);
 
             ny += (int)g.MeasureString(text, fnt).Height;
             int supwidth = (int)g.MeasureString(supportEmail, fnt).Width;

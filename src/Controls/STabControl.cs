@@ -29,7 +29,7 @@ namespace LorsaNo.Controls
 
 
         public static String[] screenTitles = null;
-        private static int cureentScrIndex = 0;
+        private static int currentScrIndex = 0;
 
 		
         private static bool initialized = false;
@@ -148,13 +148,13 @@ namespace LorsaNo.Controls
                 int count = screenTitles.Length;
                 if (cActiveTab == TabsActive.LeftActive)
                 {
-                    lTabText = screenTitles[cureentScrIndex];
-                    rTabText = screenTitles[(cureentScrIndex + 1) % count];
+                    lTabText = screenTitles[currentScrIndex];
+                    rTabText = screenTitles[(currentScrIndex + 1) % count];
                 }
                 else
                 {
-                    lTabText = screenTitles[(cureentScrIndex + count - 1) % count];
-                    rTabText = screenTitles[cureentScrIndex];
+                    lTabText = screenTitles[(currentScrIndex + count - 1) % count];
+                    rTabText = screenTitles[currentScrIndex];
                 }
             }
             Graphics g = e.Graphics;
@@ -183,8 +183,8 @@ namespace LorsaNo.Controls
         /// </summary>
         public static void keyRight()
         {
-             cureentScrIndex++;
-            if (cureentScrIndex > screenTitles.Length-1) cureentScrIndex = 0;
+             currentScrIndex++;
+            if (currentScrIndex > screenTitles.Length-1) currentScrIndex = 0;
 
             cActiveTab = TabsActive.RightActive;
            
@@ -195,20 +195,20 @@ namespace LorsaNo.Controls
         /// </summary>
         public static void keyLeft()
         {
-            cureentScrIndex--;
-            if (cureentScrIndex <0) cureentScrIndex = screenTitles.Length-1;
+            currentScrIndex--;
+            if (currentScrIndex <0) currentScrIndex = screenTitles.Length-1;
             cActiveTab = TabsActive.LeftActive;
         
         }
 
         public static int GetCurrentScreenInd()
         { 
-            return cureentScrIndex;
+            return currentScrIndex;
         }
 
         public static void SetDefault()
         {
-            cureentScrIndex = 0;
+            currentScrIndex = 0;
             cActiveTab = TabsActive.LeftActive;
         
         }

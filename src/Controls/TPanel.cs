@@ -39,7 +39,7 @@ namespace LorsaNo.Controls
 		/// <summary>
 		/// Index of the selected item in iTControls; -1 means none.
 		/// </summary>
-		public int curentActive = -1;
+		public int currentActive = -1;
 
 		public TPanel()
 		{
@@ -89,11 +89,11 @@ namespace LorsaNo.Controls
 		/// </summary>
 		public void onControlFocus(int id)
 		{
-			if (curentActive != -1)
-				((ITActive)this.iTControls[curentActive]).SetActive(false);
+			if (currentActive != -1)
+				((ITActive)this.iTControls[currentActive]).SetActive(false);
 
 			((ITActive)this.iTControls[id]).SetActive(true);
-			curentActive = id;
+			currentActive = id;
 			this.Invalidate();
 		}
 
@@ -126,10 +126,10 @@ namespace LorsaNo.Controls
 		/// </summary>
 		private void TPanel_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			int lEnCurentAct = -1;
+			int itemIndex = -1;
 			foreach (ITControl g in iTControls)
 			{
-				lEnCurentAct++;
+				itemIndex++;
 				if (g.IsActiveControl())
 				{
 					ArrayList lactiveRects = ((ITActive)g).GetActiveRects();
@@ -142,27 +142,27 @@ namespace LorsaNo.Controls
 							// before comparing with the tap.
 							if (e.Y > rr.Top - yOffset && e.Y < rr.Bottom - yOffset && e.X > rr.Left && e.X < rr.Right)
 							{
-								if (lEnCurentAct != curentActive)
+								if (itemIndex != currentActive)
 								{
-									if (!((ITControl)iTControls[lEnCurentAct]).IsControlVisible(yOffset,this.Width,this.Height))
+									if (!((ITControl)iTControls[itemIndex]).IsControlVisible(yOffset,this.Width,this.Height))
 									{
 										if (e.Y > (this.Height / 2))
 											this.vs.Value = Math.Min(this.vs.Value + 25, this.vs.Maximum);
 										else
 											this.vs.Value = Math.Max(this.vs.Value - 25, this.vs.Minimum);
 									}
-									if (curentActive != -1)
-										((ITActive)iTControls[curentActive]).SetActive(false);
+									if (currentActive != -1)
+										((ITActive)iTControls[currentActive]).SetActive(false);
 
-									((ITActive)iTControls[lEnCurentAct]).SetActive(true);
-									curentActive = lEnCurentAct;
+									((ITActive)iTControls[itemIndex]).SetActive(true);
+									currentActive = itemIndex;
 									this.Parent.Focus();
 								}
 								else
 								{
 									try
 									{
-										actionHandler(((ITActive)iTControls[lEnCurentAct]).GetAction());
+										actionHandler(((ITActive)iTControls[itemIndex]).GetAction());
 									}
 									catch (System.Exception)
 									{
@@ -239,7 +239,7 @@ namespace LorsaNo.Controls
 				ITControl control = (ITControl)iTControls[i];
 				if (control.IsActiveControl())
 					res++;
-				if (curentActive == i)
+				if (currentActive == i)
 					break;
 			}
 			return res;
@@ -250,7 +250,7 @@ namespace LorsaNo.Controls
 			for (int i = 0; i < iTControls.Count; i++)
 			{
 				ITControl control = (ITControl)iTControls[i];
-				if ((control.IsActiveControl()) && (curentActive == i))
+				if ((control.IsActiveControl()) && (currentActive == i))
 				{
 					return iTControls[i];
 				}
@@ -263,10 +263,10 @@ namespace LorsaNo.Controls
 			// 134 is handled together with Enter to activate the selection.
 			if (e.KeyChar == 134 || e.KeyChar=='\r')
 			{
-				if (curentActive != -1)
+				if (currentActive != -1)
 					try
 					{
-						actionHandler(((ITActive)iTControls[curentActive]).GetAction());
+						actionHandler(((ITActive)iTControls[currentActive]).GetAction());
 					}
 					catch (System.Exception)
 					{
@@ -283,18 +283,18 @@ namespace LorsaNo.Controls
 		{
 			if (e.KeyCode == System.Windows.Forms.Keys.Down)
 			{
-				int nextActive = FindNextActiveControl(curentActive);
+				int nextActive = FindNextActiveControl(currentActive);
 				if (nextActive == -1)
 				{
 					this.vs.Value = Math.Min(this.vs.Value + 40, this.vs.Maximum);
 				}
 				else
 				{
-					if (curentActive != -1)
-						((ITActive)iTControls[curentActive]).SetActive(false);
+					if (currentActive != -1)
+						((ITActive)iTControls[currentActive]).SetActive(false);
 
 					((ITActive)iTControls[nextActive]).SetActive(true);
-					curentActive = nextActive;
+					currentActive = nextActive;
 					if (this.iTControls[nextActive].GetType() != typeof(TTextBox))
 						this.Parent.Focus();
 				}
@@ -303,18 +303,18 @@ namespace LorsaNo.Controls
 
 			if (e.KeyCode == System.Windows.Forms.Keys.Up)
 			{
-				int nextActive = FindPriorActiveControl(curentActive);
+				int nextActive = FindPriorActiveControl(currentActive);
 				if (nextActive == -1)
 				{
 					this.vs.Value = Math.Max(this.vs.Value - 40, this.vs.Minimum);
 				}
 				else
 				{
-					if (curentActive != -1)
-						((ITActive)iTControls[curentActive]).SetActive(false);
+					if (currentActive != -1)
+						((ITActive)iTControls[currentActive]).SetActive(false);
 
 					((ITActive)iTControls[nextActive]).SetActive(true);
-					curentActive = nextActive;
+					currentActive = nextActive;
 					if (this.iTControls[nextActive].GetType() != typeof(TTextBox))
 						this.Parent.Focus();
 				}

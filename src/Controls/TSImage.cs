@@ -5,7 +5,7 @@ namespace LorsaNo.Controls{
 
     /// <summary>
     /// Image element for the self-drawn layout. SetImage must be called before Draw, because Draw
-    /// reads bmp.Width. SetDimmesion sets the drawn size, and the bitmap is stretched to fit it.
+    /// reads bmp.Width. SetDimension sets the drawn size, and the bitmap is stretched to fit it.
     /// </summary>
     public class TSImage: ITControl{
         private int screenWidth=0;
@@ -66,7 +66,7 @@ namespace LorsaNo.Controls{
             this.screenWidth=width;
          }
 
-         public void SetDimmesion(int width, int height){
+         public void SetDimension(int width, int height){
              this.width=width;
              this.height=height;
          }

@@ -316,7 +316,7 @@ namespace LorsaNo.UI
 				fvEngine.LoadHistory();	
 			
 				ReadAudioSettings(); //read audio setting
-				GetAlllowedCodes();
+				GetAllowedCodes();
 			}
 			catch(Exception eg)
 			{
@@ -330,7 +330,7 @@ namespace LorsaNo.UI
 		 * */
 		public void Form1_GotFocus(object sender, EventArgs e)
 		{
-			SetTagetVisible(false);
+			SetTargetVisible(false);
 			if (Exiting) return;
 			// While a server request or a menu dialog is open, the camera is not restarted.
 			if (m_AppState == TAppState.TConnToServer || m_AppState == TAppState.TMenu)
@@ -355,7 +355,7 @@ namespace LorsaNo.UI
 		 * */
 		public void Form1_LostFocus(object sender, EventArgs e)
 		{
-			SetTagetVisible(false);
+			SetTargetVisible(false);
 			if (Exiting) return;
 			if (busy) return;
 			if (cam == null) return;
@@ -462,7 +462,7 @@ namespace LorsaNo.UI
 
 		public void StartCamera() 
 		{			
-			SetTagetVisible(true);
+			SetTargetVisible(true);
 			if (m_AppState == TAppState.TCameraOn) return;
 			
 			m_AppState = TAppState.TCameraOn;
@@ -513,7 +513,7 @@ namespace LorsaNo.UI
 			timerResume.Enabled = true;
 		}
 		
-		private void reumeThread() 
+		private void resumeThread() 
 		{
 			Thread.Sleep(100);
 			cam.setResumeCamera();
@@ -1144,7 +1144,7 @@ namespace LorsaNo.UI
 							if (mktq_obj.answersreceived) {
 								MKTAnswersReady = false;
 							}
-							SetNKTInfo();
+							SetMKTInfo();
 						}
 						
 						if (obj.GetType() == typeof(System_Config))
@@ -1903,7 +1903,7 @@ namespace LorsaNo.UI
 					((System.Windows.Forms.Menu)m_form.Menu).MenuItems[1].Enabled = false;
 					((System.Windows.Forms.Menu)m_form.Menu).MenuItems[0].Text = TXT.CANCEL;
 
-					SetTagetVisible(false);
+					SetTargetVisible(false);
 					connPan.SetString(TXT.CONTACTING_SERVER);					
 					connPan.Left = 0;
 					
@@ -1919,7 +1919,7 @@ namespace LorsaNo.UI
 				case TAppState.TLaunchingExternal:
 					connPan.Stop();
 					connPan.Start();
-					SetTagetVisible(false);
+					SetTargetVisible(false);
 					((System.Windows.Forms.Menu)m_form.Menu).MenuItems[1].Enabled = false;
 					((System.Windows.Forms.Menu)m_form.Menu).MenuItems[0].Text = TXT.CANCEL;
 					connPan.SetString(TXT.LAUNCHING_APPLICATION);
@@ -1930,7 +1930,7 @@ namespace LorsaNo.UI
 					connPan.Visible = true;
 					break;
 				case TAppState.TLaunchingExternalSep:
-					SetTagetVisible(false);
+					SetTargetVisible(false);
 					((System.Windows.Forms.Menu)m_form.Menu).MenuItems[0].Enabled = false;
 					((System.Windows.Forms.Menu)m_form.Menu).MenuItems[1].Text =TXT.CANCEL;
 					connPan.SetString(TXT.LAUNCHING_APPLICATION);	
@@ -1945,7 +1945,7 @@ namespace LorsaNo.UI
 			}
 		}
 
-		private void SetTagetVisible(bool visible) 
+		private void SetTargetVisible(bool visible) 
 		{
 			foreach (Control q in m_form.Controls)
 			{
@@ -1960,7 +1960,7 @@ namespace LorsaNo.UI
 
 		public void Favorites() 
 		{		
-			SetTagetVisible(false);
+			SetTargetVisible(false);
 			PauseCamera();
 			if (pFHistory == null) 
 			{
@@ -2030,7 +2030,7 @@ namespace LorsaNo.UI
 
 		public void History() 
 		{						
-			SetTagetVisible(false);
+			SetTargetVisible(false);
 			PauseCamera();
 			if (pHistory == null) 
 			{
@@ -2126,7 +2126,7 @@ namespace LorsaNo.UI
 					
 		public void Invite() 
 		{
-			SetTagetVisible(false);
+			SetTargetVisible(false);
 			PauseCamera();
 			m_panel.Visible = false;			
 			m_AppState = TAppState.TMenu;
@@ -2145,7 +2145,7 @@ namespace LorsaNo.UI
 		{
 			if (LorsaNo.Controls.STabControl.GetCurrentScreenInd() == 0) 
 			{
-				SetTagetVisible(false);				
+				SetTargetVisible(false);				
 				PauseCamera();
 			}
 			m_AppState = TAppState.TMenu;
@@ -2166,7 +2166,7 @@ namespace LorsaNo.UI
 		/// </summary>
 		public void EnterCode()
 		{
-			SetTagetVisible(false);
+			SetTargetVisible(false);
 			PauseCamera();
 			m_panel.Visible = false;
 			m_AppState = TAppState.TMenu;
@@ -2311,7 +2311,7 @@ namespace LorsaNo.UI
 			fscp.Close();
 		}
 
-		public void SetNKTInfo() {
+		public void SetMKTInfo() {
 			TextWriter fscp = new StreamWriter(m_AppPath+"mktinfo.dat");
 			fscp.WriteLine(""+showMKTQuestions);
 			fscp.WriteLine(""+MKTAnswersReady);
@@ -2333,7 +2333,7 @@ namespace LorsaNo.UI
 			}
 		}
 
-		public void GetAlllowedCodes()
+		public void GetAllowedCodes()
 		{
 			StreamReader tr = null;
 			try {

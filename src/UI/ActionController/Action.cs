@@ -248,9 +248,9 @@ namespace LorsaNo.UI.ActionController
         {
             this.aCont = aCont;
             this.edit = edit;        
-            ThreadStart tsDownload = new ThreadStart(ContactThread);
-            Thread tDownLaod = new Thread(tsDownload);
-            tDownLaod.Start();							
+            ThreadStart tsContact = new ThreadStart(ContactThread);
+            Thread tContact = new Thread(tsContact);
+            tContact.Start();							
         }
 		
 		 /// <summary>

@@ -239,10 +239,10 @@ namespace LorsaNo.UI.CameraDriver
         /// </summary>
         public void setPauseCamera()
         {
-            ThreadStart tsDownload = new ThreadStart(CameraPause);
+            ThreadStart tsPause = new ThreadStart(CameraPause);
             if (thread != null) thread = null;
             threadLive = false;
-            thread = new Thread(tsDownload);
+            thread = new Thread(tsPause);
             thread.Start();
         }
 

@@ -37,7 +37,7 @@ namespace LorsaNo.UI.DataForms
 		/// </summary>
 		public HistoryItem exportItem;
 		private HistoryEngine hsEngine = null;
-		private bool favorities = false;
+		private bool favorites = false;
 		private UIController m_uicontr = null;
 
         public History(ref HistoryEngine hsEngine, UIController uicontrl)
@@ -50,7 +50,7 @@ namespace LorsaNo.UI.DataForms
         public History(ref HistoryEngine hsEngine, bool favorites, UIController uicontrl)
         {
 			m_uicontr = uicontrl;
-			favorities = favorites;
+			this.favorites = favorites;
             this.hsEngine = hsEngine;
 
             this.Init();
@@ -491,7 +491,7 @@ namespace LorsaNo.UI.DataForms
 		/// </summary>
 		private void History_GotFocus(object sender, System.EventArgs e)
 		{
-			if(favorities)
+			if(favorites)
 			{	
 				if(STabControl.GetCurrentScreenInd() == 0)
 					STabControl.keyRight();

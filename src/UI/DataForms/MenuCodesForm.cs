@@ -115,9 +115,9 @@ namespace LorsaNo.UI.DataForms
                 int num = panel.AddControl(item);
                 // The panel's current item is set only if it has none yet, so focus stays on the
                 // first action added.
-                if (panel.curentActive == -1)
+                if (panel.currentActive == -1)
                 {
-                    panel.curentActive = num;
+                    panel.currentActive = num;
                 }
                 // The same break instance is added after every item.
                 panel.AddControl(br);

@@ -17,12 +17,12 @@ namespace LorsaNo.UI.DataForms
 		private System.Windows.Forms.ColumnHeader titleCM;
 		private System.Windows.Forms.MainMenu mainMenu1;
 		private System.Windows.Forms.MenuItem menuItem2;
-		private string iTtile="";
+		private string iTitle="";
 				
 		private ArrayList lItems = new ArrayList();
 		public MenuForm(string title)
 		{			
-			iTtile = title;
+			iTitle = title;
 			InitializeComponent();
 			titleCM.Text = title;
 			SetControls();		

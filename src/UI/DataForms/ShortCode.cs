@@ -43,7 +43,7 @@ namespace LorsaNo.UI.DataForms
 			}
 			this.Resize +=new EventHandler(ShortCode_Resize);
 			this.KeyDown +=new KeyEventHandler(ShortCode_KeyDown);
-			tabsPanel = new STabControl(MainForm1.screensTitiles);
+			tabsPanel = new STabControl(MainForm1.screensTitles);
 			tabsPanel.Top = 0;
 			tabsPanel.Left = 0;
 			tabsPanel.Width = Width;

@@ -186,9 +186,9 @@ namespace LorsaNo.UI.XMLParser
         public String EndDate = "";
         public String Location = "";
         public String Attendee = "";
-        public Basic_Calendar(String titile)
+        public Basic_Calendar(String title)
         {
-            this.Title = titile;
+            this.Title = title;
         }
         public String GetTitle()
         {
