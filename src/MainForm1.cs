@@ -705,7 +705,7 @@ namespace LorsaNo
                 {
                 if (owner == TabsActive.LeftTabClick)
                     {
-                    if ((int)STabControl.GetActiveTab() == 0)
+                    if (STabControl.GetActiveTab() == TabsActive.LeftActive)
                         {
                         return;
                         }
@@ -954,11 +954,9 @@ namespace LorsaNo
 
         private void ShowSplash()
         {
-            SplashScreen scr = null;
-            
             // Forms 320 pixels wide or more use bmpAbout; narrower ones use bmpSplash. Either
             // image is stretched to fill the picture box.
-            scr = new SplashScreen(TSType.TSplash, Properties.Resources.version);
+            SplashScreen scr = new SplashScreen(TSType.TSplash, Properties.Resources.version);
             
             if (uiContr != null)
                 {

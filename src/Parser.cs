@@ -547,10 +547,9 @@ namespace LorsaNo
         {
             TSImage imgCont = new TSImage();
             imgCont.align = align;
-            Bitmap bmp;
             // The image index selects a file bmp/_N.png under APP_PATH. A missing file throws, and
             // the Bitmap is handed to the control.
-            bmp = new Bitmap(MainForm1.APP_PATH + "bmp/_" + imgIndex + ".png");
+            Bitmap bmp = new Bitmap(MainForm1.APP_PATH + "bmp/_" + imgIndex + ".png");
             imgCont.width = bmp.Width;
             imgCont.height = bmp.Height;
             imgCont.SetImage(bmp);

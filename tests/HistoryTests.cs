@@ -11,7 +11,7 @@ using Xunit;
 
 namespace LorsaNo.Tests
 {
-    /// <summary>Jobs 7 and 8: the History and Favorites lists and their options.</summary>
+    /// <summary>The History and Favorites lists and their options.</summary>
     public class HistoryTests
     {
         static string[] Rows(Form history)

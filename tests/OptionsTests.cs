@@ -10,7 +10,7 @@ using Xunit;
 
 namespace LorsaNo.Tests
 {
-    /// <summary>Jobs 9 to 16 and 18: the Options menu, the Exit soft key and Enter.</summary>
+    /// <summary>The Options menu, the Exit soft key and Enter.</summary>
     public class OptionsTests
     {
         static Outcome Choose(string handler, System.Func<Form, DialogResult> answer = null)

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace LorsaNo.Tests
 {
-    /// <summary>The rules that the jobs rest on: the history store, the parsers, the request and the lists.</summary>
+    /// <summary>The rules that scanning and the screens rest on: the history store, the parsers, the request and the lists.</summary>
     public class RulesTests
     {
         static HistoryItem Item(string code, string name = null)

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace LorsaNo.Tests
 {
-    /// <summary>Jobs 4, 5 and 6: codes from the camera resolved against the resolver and acted on.</summary>
+    /// <summary>Codes from the camera resolved against the resolver and acted on.</summary>
     public class ScanTests
     {
         static Outcome Scan(string code, Func<Form, DialogResult> answer = null, int type = 201)

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace LorsaNo.Tests
 {
-    /// <summary>Jobs 1, 2, 3 and 17: start-up, the first launch, the survey and the window's layout.</summary>
+    /// <summary>Start-up, the first launch, the survey and the window's layout.</summary>
     public class StartTests
     {
         [Fact]

@@ -34,7 +34,7 @@ namespace LorsaNo.UI {
 		/// window that held it before.
 		/// </summary>
 		public static IntPtr GetHWnd(Control ctrl) {
-			IntPtr Old = (IntPtr)WinAPI.GetCapture();
+			IntPtr Old = GetCapture();
 			ctrl.Capture = true;
 			IntPtr hWnd = GetCapture();
 			ctrl.Capture = false;

@@ -59,7 +59,7 @@ namespace LorsaNo.UI
 		private string m_ProviderID = "";
 		private ArrayList urls = new ArrayList();
 		private IntPtr m_hwnd;
-		private byte[] iTitle = new byte[100];//item title
+		private byte[] iTitle = new byte[CVAR.TITLE_LENGTH];//item title
 		private byte[] iPvID = new byte[64];//item Provider id
 		private CVAR.T_IMODE_ServiceType obType;
 		public HttpConnection_N conn = null;
@@ -645,8 +645,7 @@ namespace LorsaNo.UI
 					return;
 				}
 				if (iString.ToLower().StartsWith("<?xml")) {
-					int rr = 0;
-					rr = ExecuteResponseXML(iString);
+					int rr = ExecuteResponseXML(iString);
 					if (rr == -1)
 					{
 						busy = false;
@@ -759,8 +758,7 @@ namespace LorsaNo.UI
 				CVAR.T_IMODE_BarcodeType bType = CVAR.T_IMODE_BarcodeType.E_IMODE_B_BASIC;
 				ps.Parse(m_bcode, codeType, ref sType, ref bType, ref iTitle, ref iPvID, ref encBCode, ref im_status, USE_ENC);
 
-				byte[] ch = null;
-				ch = m_bcode;
+				byte[] ch = m_bcode;
 				// bType is set to premium right after parsing, so DM codes always go to the server
 				// and the following else branch is not taken.
 				bType = CVAR.T_IMODE_BarcodeType.E_IMODE_B_PREMIUM;
@@ -1458,7 +1456,7 @@ namespace LorsaNo.UI
 						string im_to = CVAR.enc.GetString(im_e.im_to,0,im_e.im_to.Length);
 						string im_subj = CVAR.enc.GetString(im_e.im_subject,0,im_e.im_subject.Length);
 						string im_body = CVAR.enc.GetString(im_e.im_body,0,im_e.im_body.Length);				
-						iHisValue = iHisValue = CVAR.enc.GetString(im_e.im_to,0,im_e.im_to.Length);
+						iHisValue = CVAR.enc.GetString(im_e.im_to,0,im_e.im_to.Length);
 						iHisName = iHisValue = CVAR.enc.GetString(im_e.im_to,0,im_e.im_to.Length);
 
 						sysAct.SendEmail("", im_to, im_subj, im_body);

@@ -35,7 +35,7 @@ namespace LorsaNo.UI.ActionController
         /// Every caller passes zero or null for the attribute, flag, environment and directory
         /// arguments.
         /// </summary>
-        [DllImport("coredll.Dll")]
+        [DllImport("coredll.dll")]
 
         private static extern int CreateProcess(string strImageName,
         string strCmdLine,
@@ -191,7 +191,7 @@ namespace LorsaNo.UI.ActionController
             url = checkURL(url);
             ProcessInfo procInfo = new ProcessInfo();
             CreateProcess("iexplore.exe", url,
-            (IntPtr)0, (IntPtr)0, 0, 0, (IntPtr)0, (IntPtr)0, new byte[128], procInfo);
+            IntPtr.Zero, IntPtr.Zero, 0, 0, IntPtr.Zero, IntPtr.Zero, new byte[128], procInfo);
         }
 
         string checkURL(String url)
@@ -391,16 +391,14 @@ namespace LorsaNo.UI.ActionController
         {   
             string filename;
             string s = url;
-            int pos = 0;
-            pos = url.IndexOf("://");
+            int pos = url.IndexOf("://");
             
             if (pos >= 0)
             {//correct url: http://xxxx
                 s = url.Substring(pos + 3);          
             }// else url: xxxx
             
-            int slashpos = 0;
-            slashpos = s.IndexOf('/');
+            int slashpos = s.IndexOf('/');
             // Keeps the text before the first slash. With no slash, or one at the start, leading
             // and trailing nul characters are trimmed instead.
             if (slashpos > 0)

@@ -196,7 +196,6 @@ namespace LorsaNo.UI.CameraDriver
                     // Cleared first so the loop ends after this pass; only one result is delivered
                     // per start. setResumeCamera starts polling again.
                     threadLive = false;
-                    result = null;
                     result = new byte[2 * 1024];
                     System.Runtime.InteropServices.Marshal.Copy(resultPtr, result, 0, (2048));
                     

@@ -151,7 +151,7 @@ namespace LorsaNo.UI.Network {
 
 			// An empty reply or a null pointer counts as failure; the native quit flag tells a
 			// cancel apart from an error.
-			if (lengthData > 0 && pRespData != (IntPtr)0) {
+			if (lengthData > 0 && pRespData != IntPtr.Zero) {
 				byte[] data = new byte[lengthData];
 				Marshal.Copy(pRespData, data, 0, lengthData);
 				IMStatus = System.Text.Encoding.UTF8.GetString(data, 0, data.Length);

@@ -85,12 +85,12 @@ namespace LorsaNo.UI.Parser {
 				bool useENC
 				);
 
-		nint m_hwnd;
+		IntPtr m_hwnd;
 
 		public BParser() {
 		}
 
-		public BParser(nint hwnd) {
+		public BParser(IntPtr hwnd) {
 			m_hwnd = hwnd;
 		}
 
@@ -121,7 +121,7 @@ namespace LorsaNo.UI.Parser {
 				encBcode = newValueData;
 			}
 			if (titlePtr != IntPtr.Zero) {
-				System.Runtime.InteropServices.Marshal.Copy(titlePtr, title, 0, 100);
+				System.Runtime.InteropServices.Marshal.Copy(titlePtr, title, 0, CVAR.TITLE_LENGTH);
 			}
 			if (providerID_ptr != IntPtr.Zero) {
 				System.Runtime.InteropServices.Marshal.Copy(providerID_ptr, pvID, 0, 64);

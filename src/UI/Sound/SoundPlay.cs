@@ -18,7 +18,7 @@ namespace LorsaNo.UI.Sound {
 			m_Path = Path;
 		}
 
-		[DllImport("CoreDll.DLL", EntryPoint = "PlaySound", SetLastError = true)]
+		[DllImport("coredll.dll", EntryPoint = "PlaySound", SetLastError = true)]
 		private static extern int WCE_PlaySound(string szSound, IntPtr hMod, int flags);
 
 		private enum Flags : int { // enum SND
