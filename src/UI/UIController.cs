@@ -1456,7 +1456,6 @@ namespace LorsaNo.UI
 						string im_to = CVAR.enc.GetString(im_e.im_to,0,im_e.im_to.Length);
 						string im_subj = CVAR.enc.GetString(im_e.im_subject,0,im_e.im_subject.Length);
 						string im_body = CVAR.enc.GetString(im_e.im_body,0,im_e.im_body.Length);				
-						iHisValue = CVAR.enc.GetString(im_e.im_to,0,im_e.im_to.Length);
 						iHisName = iHisValue = CVAR.enc.GetString(im_e.im_to,0,im_e.im_to.Length);
 
 						sysAct.SendEmail("", im_to, im_subj, im_body);
